@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Com.BriroRex.Titan.UI
+{
+    public class TasksManager : MonoBehaviour
+    {
+    }
+}
