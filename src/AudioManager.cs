@@ -208,7 +208,7 @@ public class AudioManager : MonoBehaviour
 
         }
     }
-    public void FadeOutSfx(AudioClip pClip, float pFadeTime)
+    public void FadeOutSfx(AudioClip pClip, float pFadeTime = 1f)
     {
         if (pClip == null)
         {

@@ -13,9 +13,9 @@ namespace Com.BriroRex.PlayerScripts
 
         void Start()
         {
-            // ACTION cards show the attack reroll price; every other card type shows the defense
+            // Attack cards show the attack reroll price; every other card type shows the defense
             // price.
-            _textPrice.text = (_card.cardInfo.actionCardType == ActionCardType.ACTION ? GamblingManager.attackRerollPrice : GamblingManager.defenseRerollPrice).ToString();
+            _textPrice.text = (_card.cardInfo.actionCardType == ActionCardType.Attack ? GamblingManager.attackRerollPrice : GamblingManager.defenseRerollPrice).ToString();
         }
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace Com.BriroRex.PlayerScripts
         /// </summary>
         void OnEnable()
         {
-            _textPrice.text = (_card.cardInfo.actionCardType == ActionCardType.ACTION ? GamblingManager.attackRerollPrice : GamblingManager.defenseRerollPrice).ToString();
+            _textPrice.text = (_card.cardInfo.actionCardType == ActionCardType.Attack ? GamblingManager.attackRerollPrice : GamblingManager.defenseRerollPrice).ToString();
         }
 
         /// <summary>

@@ -509,7 +509,7 @@ namespace Com.BriroRex.Titan.PlayerScripts
             int lNewPower = initialPower;
             foreach (StandInfo lInfo in _buffs)
             {
-                if (lInfo.bonusOperator == BonusOperator.Add)
+                if (lInfo.bonusOperator == BonusOperator.Addition)
                     lNewPower += lInfo.bonus;
                 else
                     lNewPower *= lInfo.bonus;

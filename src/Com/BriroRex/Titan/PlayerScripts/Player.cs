@@ -14,7 +14,7 @@ namespace Com.BriroRex.Titan.PlayerScripts
 
 		//Net
 		public static int PlayerNetID { get; private set; }
-		public static Player[] Players { get; private set; }
+		public static Player[] Players { get; private set; } = new Player[2];
 		public int playerCloneID;
 
 		// Player Settings

@@ -7,6 +7,12 @@ namespace Com.BriroRex.Titan.UI.Screens
     {
         [SerializeField] private Button _NextButton;
 
+        protected override void Start()
+        {
+            _NextButton.onClick.AddListener(DoNext);
+            base.Start();
+        }
+
         private void DoNext()
         {
             UIManager.LoadScreen(m_ScreensPrefabs.MainMenu);

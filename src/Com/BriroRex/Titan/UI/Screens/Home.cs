@@ -1,4 +1,3 @@
-using Com.BriroRex.Titan.Scripts.Utils;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

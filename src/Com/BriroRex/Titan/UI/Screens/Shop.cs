@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
+using UnityEditor;
 using UnityEngine;
 using UnityEngine.UI;
 using Com.BriroRex.Titan.Utils.Ease;
@@ -48,6 +49,7 @@ namespace Com.BriroRex.Titan.UI.Screens
             {
                 string lCurPath = lFiles[i];
                 lCurPath = lCurPath.Replace(@"\", "/");
+                _SectionsSO.Add(AssetDatabase.LoadAssetAtPath<ShopSectionItem>(lCurPath));
             }
 
             // Loop to set shop layout

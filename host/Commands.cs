@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Com.BriroRex.Titan.Host
+{
+    /// <summary>
+    /// The player's typed commands, one a line; each returns its answer.
+    /// </summary>
+    public static class Commands
+    {
+        #region Methods
+
+        public static string Execute(string pLine)
+        {
+            string[] lWords = pLine.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (lWords.Length == 0) return null;
+            string lRest = pLine.Trim().Substring(lWords[0].Length).Trim();
+            switch (lWords[0])
+            {
+                case "wait":
+                    Game.Run(Number(lWords, 1));
+                    return "waited " + lWords[1] + " s";
+                case "show":
+                    return Show();
+                case "click":
+                    return Click(lRest);
+                case "quit":
+                    Game.Quit();
+                    return "bye";
+                default:
+                    return "unknown command: " + lWords[0];
+            }
+        }
+
+        private static float Number(string[] pWords, int pIndex) => float.Parse(pWords[pIndex], CultureInfo.InvariantCulture);
+
+        /// <summary>The first active object called pName, depth first through the roots.</summary>
+        public static GameObject Find(string pName)
+        {
+            foreach (GameObject lRoot in EngineLoop.Roots.ToArray())
+            {
+                GameObject lFound = Find(lRoot, pName);
+                if (lFound != null) return lFound;
+            }
+            return null;
+        }
+
+        private static GameObject Find(GameObject pObject, string pName)
+        {
+            if (!pObject.activeInHierarchy) return null;
+            if (pObject.name == pName) return pObject;
+            foreach (Transform lChild in pObject.transform)
+            {
+                GameObject lFound = Find(lChild.gameObject, pName);
+                if (lFound != null) return lFound;
+            }
+            return null;
+        }
+
+        /// <summary>Its button; else a tap on its collider; else its pointer-down and pointer-up handlers.</summary>
+        private static string Click(string pName)
+        {
+            GameObject lObject = Find(pName);
+            if (lObject == null) return "no active object called " + pName;
+            Button lButton = lObject.GetComponent<Button>();
+            if (lButton != null)
+            {
+                if (!lButton.interactable) return pName + " is not interactable";
+                lButton.Press();
+            }
+            else if (lObject.GetComponent<Collider>() != null && Camera.main != null)
+            {
+                Vector2 lPoint = ScreenPoint(lObject);
+                Input.SetPointer(lPoint, true);
+                Game.Run(Game.FRAME);
+                Input.SetPointer(lPoint, false);
+                Game.Run(Game.FRAME);
+            }
+            else
+            {
+                PointerEventData lData = new PointerEventData(null) { position = ScreenPoint(lObject) };
+                foreach (IPointerDownHandler lHandler in lObject.GetComponents<IPointerDownHandler>()) lHandler.OnPointerDown(lData);
+                foreach (IPointerUpHandler lHandler in lObject.GetComponents<IPointerUpHandler>()) lHandler.OnPointerUp(lData);
+            }
+            return "clicked " + pName;
+        }
+
+        private static Vector2 ScreenPoint(GameObject pObject)
+        {
+            Collider lCollider = pObject.GetComponent<Collider>();
+            if (lCollider == null || Camera.main == null) return new Vector2(Screen.width / 2f, Screen.height / 2f);
+            return Camera.main.WorldToScreenPoint(lCollider.bounds.center);
+        }
+
+        #endregion
+
+        #region Show
+
+        /// <summary>The scene's name, then every active object with what a player sees on it.</summary>
+        public static string Show()
+        {
+            StringBuilder lText = new StringBuilder("scene " + Game.SceneName);
+            foreach (GameObject lRoot in EngineLoop.Roots.ToArray()) Show(lRoot, 0, lText);
+            return lText.ToString();
+        }
+
+        private static void Show(GameObject pObject, int pDepth, StringBuilder pText)
+        {
+            if (!pObject.activeInHierarchy || pObject.name.StartsWith("[")) return;
+            pText.Append('\n').Append(' ', pDepth * 2).Append(pObject.name);
+            foreach (string lPart in Describe(pObject)) pText.Append("  ").Append(lPart);
+            foreach (Transform lChild in pObject.transform) Show(lChild.gameObject, pDepth + 1, pText);
+        }
+
+        private static IEnumerable<string> Describe(GameObject pObject)
+        {
+            foreach (Component lComponent in pObject.GetComponents<Component>())
+            {
+                switch (lComponent)
+                {
+                    case TMP_Text lText:
+                        yield return "\"" + new string(lText.text.Take(Math.Max(0, lText.maxVisibleCharacters)).ToArray()) + "\"";
+                        break;
+                    case Text lText:
+                        yield return "\"" + lText.text + "\"";
+                        break;
+                    case Image lImage:
+                        if (lImage.sprite != null) yield return "image " + lImage.sprite.name;
+                        if (lImage.fillAmount < 1f) yield return "fill " + lImage.fillAmount.ToString("0.00", CultureInfo.InvariantCulture);
+                        if (lImage.color.a < 1f) yield return "alpha " + lImage.color.a.ToString("0.00", CultureInfo.InvariantCulture);
+                        break;
+                    case SpriteRenderer lSprite:
+                        if (lSprite.sprite != null) yield return "sprite " + lSprite.sprite.name;
+                        break;
+                    case Button lButton:
+                        yield return lButton.interactable ? "[button]" : "[button, disabled]";
+                        break;
+                    case Slider lSlider:
+                        yield return "slider " + lSlider.value.ToString("0.00", CultureInfo.InvariantCulture);
+                        break;
+                    case Scrollbar lScrollbar:
+                        yield return "scrollbar " + lScrollbar.value.ToString("0.00", CultureInfo.InvariantCulture);
+                        break;
+                    case TMP_Dropdown lDropdown:
+                        yield return "dropdown " + lDropdown.value;
+                        break;
+                    case CanvasGroup lGroup:
+                        if (lGroup.alpha < 1f) yield return "alpha " + lGroup.alpha.ToString("0.00", CultureInfo.InvariantCulture);
+                        break;
+                    case Animator lAnimator:
+                        if (lAnimator.currentStateName != null) yield return "state " + lAnimator.currentStateName;
+                        break;
+                    case Collider lCollider:
+                        if (lCollider.enabled && Camera.main != null)
+                        {
+                            Vector2 lPoint = ScreenPoint(pObject);
+                            yield return "at " + lPoint.x.ToString("0", CultureInfo.InvariantCulture) + " " + lPoint.y.ToString("0", CultureInfo.InvariantCulture);
+                        }
+                        break;
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,8 @@
+namespace Com.BriroRex.Titan.PlayerScripts
+{
+    public enum BonusOperator
+    {
+        Addition,
+        Multiplication
+    }
+}
