@@ -31,6 +31,10 @@ namespace Com.BriroRex.Titan.Host
                     return Show();
                 case "click":
                     return Click(lRest);
+                case "swipe":
+                    return Swipe(lWords[1], Number(lWords, 2));
+                case "set":
+                    return SetValue(lWords[1], Number(lWords, 2));
                 case "quit":
                     Game.Quit();
                     return "bye";
@@ -41,27 +45,65 @@ namespace Com.BriroRex.Titan.Host
 
         private static float Number(string[] pWords, int pIndex) => float.Parse(pWords[pIndex], CultureInfo.InvariantCulture);
 
-        /// <summary>The first active object called pName, depth first through the roots.</summary>
+        /// <summary>
+        /// The first active object called pName, depth first through the roots; else the first
+        /// button whose label reads pName.
+        /// </summary>
         public static GameObject Find(string pName)
+        {
+            return Find(o => o.name == pName) ?? Find(o => o.GetComponent<Button>() != null && o.GetComponentsInChildren<Text>().Any(t => t.text == pName));
+        }
+
+        private static GameObject Find(Func<GameObject, bool> pMatch)
         {
             foreach (GameObject lRoot in EngineLoop.Roots.ToArray())
             {
-                GameObject lFound = Find(lRoot, pName);
+                GameObject lFound = Find(lRoot, pMatch);
                 if (lFound != null) return lFound;
             }
             return null;
         }
 
-        private static GameObject Find(GameObject pObject, string pName)
+        private static GameObject Find(GameObject pObject, Func<GameObject, bool> pMatch)
         {
             if (!pObject.activeInHierarchy) return null;
-            if (pObject.name == pName) return pObject;
+            if (pMatch(pObject)) return pObject;
             foreach (Transform lChild in pObject.transform)
             {
-                GameObject lFound = Find(lChild.gameObject, pName);
+                GameObject lFound = Find(lChild.gameObject, pMatch);
                 if (lFound != null) return lFound;
             }
             return null;
+        }
+
+        /// <summary>Begin-drag, a drag of pDelta pixels over a few frames, end-drag on the object's handlers.</summary>
+        private static string Swipe(string pName, float pDelta)
+        {
+            GameObject lObject = Find(pName);
+            if (lObject == null) return "no active object called " + pName;
+            Vector2 lStart = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            PointerEventData lData = new PointerEventData(null) { position = lStart };
+            foreach (IBeginDragHandler lHandler in lObject.GetComponents<IBeginDragHandler>()) lHandler.OnBeginDrag(lData);
+            const int STEPS = 5;
+            for (int i = 1; i <= STEPS; i++)
+            {
+                lData.position = lStart + new Vector2(pDelta * i / STEPS, 0f);
+                foreach (IDragHandler lHandler in lObject.GetComponents<IDragHandler>()) lHandler.OnDrag(lData);
+                Game.Run(Game.FRAME);
+            }
+            foreach (IEndDragHandler lHandler in lObject.GetComponents<IEndDragHandler>()) lHandler.OnEndDrag(lData);
+            return "swiped " + pName;
+        }
+
+        /// <summary>Moves a slider or picks a dropdown entry, as a player would.</summary>
+        private static string SetValue(string pName, float pValue)
+        {
+            GameObject lObject = Find(pName);
+            if (lObject == null) return "no active object called " + pName;
+            if (lObject.TryGetComponent(out Slider lSlider)) lSlider.value = pValue;
+            else if (lObject.TryGetComponent(out TMP_Dropdown lDropdown)) lDropdown.value = (int)pValue;
+            else return pName + " has no slider or dropdown";
+            return "set " + pName + " to " + pValue.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>Its button; else a tap on its collider; else its pointer-down and pointer-up handlers.</summary>

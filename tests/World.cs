@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Com.BriroRex.Titan.Host;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -25,5 +26,24 @@ namespace Com.BriroRex.Titan.Tests
             Game.Start(pDataFolder);
             return pDataFolder;
         }
+
+        /// <summary>A start with the tutorial passed: the intro leads to the main menu.</summary>
+        public static void StartAtMainMenu()
+        {
+            string lFolder = NewDataFolder();
+            File.WriteAllText(Path.Combine(lFolder, "save.json"), "{\"passedTuto\": true}");
+            Start(lFolder);
+            Game.Run(3f);
+            Assert.Equal("MainMenu", Game.SceneName);
+        }
+
+        /// <summary>Runs a player's command and checks it was carried out.</summary>
+        public static void Do(string pCommand)
+        {
+            string lAnswer = Commands.Execute(pCommand);
+            Assert.False(lAnswer.StartsWith("no ") || lAnswer.Contains("not interactable"), lAnswer);
+        }
+
+        public static GameObject Find(string pName) => Commands.Find(pName);
     }
 }

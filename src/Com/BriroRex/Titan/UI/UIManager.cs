@@ -40,6 +40,7 @@ namespace Com.BriroRex.Titan.UI
         {
             if (Instance != null)
             {
+                LoadScreen(Instance._ScreensPrefabs.MainMenu);
                 Destroy(gameObject);
                 return;
             }
@@ -137,7 +138,8 @@ namespace Com.BriroRex.Titan.UI
             NetLevelManager.OnGameEnd -= LoadEndScreen;
             EndScreen.OnQuitMatch -= OnQuitMatch;
 
-            Instance = null;
+            if (Instance == this)
+                Instance = null;
 		}
 
 		#endregion
