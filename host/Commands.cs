@@ -106,7 +106,7 @@ namespace Com.BriroRex.Titan.Host
             return "set " + pName + " to " + pValue.ToString(CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Its button; else a tap on its collider; else its pointer-down and pointer-up handlers.</summary>
+        /// <summary>Its button; else a tap on its collider; else its pointer-down and pointer-up handlers. A tap lasts a frame.</summary>
         private static string Click(string pName)
         {
             GameObject lObject = Find(pName);
@@ -116,6 +116,7 @@ namespace Com.BriroRex.Titan.Host
             {
                 if (!lButton.interactable) return pName + " is not interactable";
                 lButton.Press();
+                Game.Run(Game.FRAME);
             }
             else if (lObject.GetComponent<Collider>() != null && Camera.main != null)
             {
@@ -130,6 +131,7 @@ namespace Com.BriroRex.Titan.Host
                 PointerEventData lData = new PointerEventData(null) { position = ScreenPoint(lObject) };
                 foreach (IPointerDownHandler lHandler in lObject.GetComponents<IPointerDownHandler>()) lHandler.OnPointerDown(lData);
                 foreach (IPointerUpHandler lHandler in lObject.GetComponents<IPointerUpHandler>()) lHandler.OnPointerUp(lData);
+                Game.Run(Game.FRAME);
             }
             return "clicked " + pName;
         }

@@ -28,8 +28,11 @@ namespace Com.BriroRex.Titan.Host
             Build.Reset();
             Assets.Reset();
             MainMenuScene.Reset();
+            GameScene.Reset();
             QuitRequested = false;
 
+            // Unity's editor runs in the project folder, where the scripts find "Assets/...".
+            System.IO.Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             Application.persistentDataPath = pDataPath;
             Application.quitting = () => QuitRequested = true;
             Screen.width = 1080;

@@ -30,8 +30,16 @@ namespace Com.BriroRex.Titan.Host
             string lLine;
             while (!Game.QuitRequested && (lLine = Console.ReadLine()) != null)
             {
-                string lAnswer = Commands.Execute(lLine);
-                if (lAnswer != null) Console.WriteLine(lAnswer);
+                try
+                {
+                    string lAnswer = Commands.Execute(lLine);
+                    if (lAnswer != null) Console.WriteLine(lAnswer);
+                }
+                catch (Exception e)
+                {
+                    // As Unity does, an exception is logged and the game goes on.
+                    Debug.LogException(e);
+                }
             }
             Game.Quit();
             return 0;

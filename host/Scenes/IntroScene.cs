@@ -18,7 +18,14 @@ namespace Com.BriroRex.Titan.Host.Scenes
             Set(lIntro, "_ftueSceneName", "FTUE");
             Set(lIntro, "_mainMenuSceneName", "MainMenu");
 
-            Root("SaveManager", typeof(SaveManager));
+            SaveManager lSave = Root("SaveManager", typeof(SaveManager)).GetComponent<SaveManager>();
+            lSave.collectionStar = Assets.Collection("StarSkin", 3);
+            lSave.collectionSun = Assets.Collection("SunSkin", 2);
+            lSave.collectionMoon = Assets.Collection("MoonSkin", 2);
+            lSave.collectionCloud = Assets.Collection("CloudSkin", 1);
+            lSave.avatars = Assets.Collection("Avatar", 3);
+            lSave.avatarFrames = Assets.Collection("Frame", 2);
+            lSave.standsDeck = Assets.Stands.GetRange(0, Assets.DECK_SIZE);
 
             AudioManager lAudio = Root("AudioManager", typeof(AudioManager)).GetComponent<AudioManager>();
             lAudio.sfxList = Assets.Sfx;

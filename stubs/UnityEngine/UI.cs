@@ -59,6 +59,7 @@ namespace UnityEngine.Events
             {
                 try { lCall.Invoke(pDynamic); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                catch (MissingMethodException e) { Debug.LogException(e); }
             }
         }
     }
