@@ -29,6 +29,8 @@ namespace Com.BriroRex.Titan.Host
                     return "waited " + lWords[1] + " s";
                 case "show":
                     return Show();
+                case "until":
+                    return Until(lWords);
                 case "click":
                     return Click(lRest);
                 case "swipe":
@@ -41,6 +43,17 @@ namespace Com.BriroRex.Titan.Host
                 default:
                     return "unknown command: " + lWords[0];
             }
+        }
+
+        /// <summary>Runs frames until TEXT shows (what `show` prints), for at most S seconds of game time.</summary>
+        private static string Until(string[] pWords)
+        {
+            bool lTimed = pWords.Length > 2 && float.TryParse(pWords[pWords.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out _);
+            string lText = string.Join(" ", pWords.Skip(1).Take(pWords.Length - (lTimed ? 2 : 1)));
+            float lSeconds = lTimed ? Number(pWords, pWords.Length - 1) : 600f;
+            int lFrame = 0;
+            Game.Run(lSeconds, () => lFrame++ % 6 == 0 && Show().Contains(lText));
+            return Show().Contains(lText) ? "found " + lText : "timeout";
         }
 
         private static float Number(string[] pWords, int pIndex) => float.Parse(pWords[pIndex], CultureInfo.InvariantCulture);

@@ -17,6 +17,16 @@ namespace Com.BriroRex.Titan.Host
 
         public static bool QuitRequested { get; private set; }
 
+        /// <summary>Where a match is hosted and joined (--address, --port).</summary>
+        public static string Address { get; set; } = "127.0.0.1";
+        public static int Port { get; set; } = 7777;
+
+        /// <summary>While a match is connected, game time runs at most this many times the wall clock (--speed).</summary>
+        public static float Speed { get; set; } = 1f;
+
+        private static readonly System.Diagnostics.Stopwatch _wall = new System.Diagnostics.Stopwatch();
+        private static double _gameTime;
+
         #endregion
 
         #region Methods
@@ -41,6 +51,7 @@ namespace Com.BriroRex.Titan.Host
             SceneManager.RegisterBuilder("Intro", IntroScene.Build);
             SceneManager.RegisterBuilder("FTUE", FtueScene.Build);
             SceneManager.RegisterBuilder("MainMenu", MainMenuScene.Build);
+            SceneManager.RegisterBuilder("Game", GameScene.Build);
 
             SceneManager.LoadScene("Intro");
             EngineLoop.Frame(0f);
@@ -53,9 +64,28 @@ namespace Com.BriroRex.Titan.Host
             for (int i = 0; i < lFrames && !QuitRequested; i++)
             {
                 if (pUntil != null && pUntil()) return true;
+                KeepPace();
                 EngineLoop.Frame(FRAME);
             }
             return pUntil != null && pUntil();
+        }
+
+        /// <summary>While a match is connected, waits so that game time stays within Speed times the wall clock.</summary>
+        private static void KeepPace()
+        {
+            if (Unity.Netcode.NetworkManager.Singleton == null || !Unity.Netcode.NetworkManager.Singleton.IsListening)
+            {
+                _wall.Reset();
+                return;
+            }
+            if (!_wall.IsRunning || _wall.Elapsed.TotalSeconds * Speed > _gameTime + 0.25)
+            {
+                _wall.Restart();
+                _gameTime = 0;
+            }
+            _gameTime += FRAME;
+            double lAhead = _gameTime / Speed - _wall.Elapsed.TotalSeconds;
+            if (lAhead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(lAhead));
         }
 
         /// <summary>Quits as Application.Quit does: OnApplicationQuit to every object.</summary>

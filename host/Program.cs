@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Com.BriroRex.Titan.Host
 {
     /// <summary>
-    /// dotnet run --project host -- [--data DIR]
+    /// dotnet run --project host -- [--data DIR] [--address A] [--port N] [--speed X]
     /// Starts the game at the "Intro" scene, then reads commands from standard input.
     /// </summary>
     public static class Program
@@ -18,6 +18,9 @@ namespace Com.BriroRex.Titan.Host
                 switch (pArgs[i])
                 {
                     case "--data": lData = Path.GetFullPath(pArgs[i + 1]); break;
+                    case "--address": Game.Address = pArgs[i + 1]; break;
+                    case "--port": Game.Port = int.Parse(pArgs[i + 1]); break;
+                    case "--speed": Game.Speed = float.Parse(pArgs[i + 1], System.Globalization.CultureInfo.InvariantCulture); break;
                     default:
                         Console.Error.WriteLine("unknown option " + pArgs[i]);
                         return 2;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Com.BriroRex.Titan.Host;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,11 @@ namespace Com.BriroRex.Titan.Tests
         public static string Start(string pDataFolder = null)
         {
             pDataFolder ??= NewDataFolder();
+            // A new world is a new program: the scripts' static state starts over too.
+            typeof(UI.UIManager).GetField("_isGameAlreadyLaunched", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            UI.UIManager.CurrentPopups.Clear();
+            Game.Port = 7777;
+            Game.Speed = 1f;
             Game.Start(pDataFolder);
             return pDataFolder;
         }

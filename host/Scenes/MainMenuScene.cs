@@ -44,6 +44,7 @@ namespace Com.BriroRex.Titan.Host.Scenes
             lPrefabs.TasksPopup = TasksPopup();
             lPrefabs.CollectionScreen = CollectionScreen();
             lPrefabs.VIPPassScreen = VIPPassScreen();
+            lPrefabs.EndScreen = EndScreen();
             return lPrefabs;
         }
 
@@ -277,6 +278,29 @@ namespace Com.BriroRex.Titan.Host.Scenes
             for (int i = 0; i < Assets.DECK_SIZE; i++) lSlots.Add(StandSlot(lPositions, "Position" + (i + 1), "ReplaceAt", lStandPage, i));
             Set(lStandPage, "_selectedStands", lSlots);
             return lPage;
+        }
+
+        private static GameObject EndScreen()
+        {
+            GameObject lScreen = Screen("EndScreen", typeof(UI.Screens.EndScreen.EndScreen));
+            Label(lScreen, "Title", "Match over");
+            UI.Screens.EndScreen.EndScreen lEnd = lScreen.GetComponent<UI.Screens.EndScreen.EndScreen>();
+            Set(lEnd, "_player1Container", ScoreContainer(lScreen, "PlayerScore"));
+            Set(lEnd, "_player2Container", ScoreContainer(lScreen, "OpponentScore"));
+            Set(lEnd, "_quitButton", UIButton(lScreen, "QuitButton", "Quit"));
+            return lScreen;
+        }
+
+        private static EndScreenPlayerContainer ScoreContainer(GameObject pParent, string pName)
+        {
+            EndScreenPlayerContainer lContainer = Child(pParent, pName, typeof(EndScreenPlayerContainer)).GetComponent<EndScreenPlayerContainer>();
+            Set(lContainer, "_playerName", Child(lContainer.gameObject, "Name", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>());
+            TMPro.TextMeshProUGUI lCounter = Child(lContainer.gameObject, "Money", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            lCounter.text = "0";
+            Set(lContainer, "_counterText", lCounter);
+            Set(lContainer, "_counterDelayPerUnit", 0.05f);
+            Set(lContainer, "_maxDuration", 3f);
+            return lContainer;
         }
 
         private static GameObject VIPPassScreen()

@@ -49,7 +49,7 @@ namespace Unity.Netcode
         public ulong NetworkObjectId { get; internal set; }
         public ulong OwnerClientId { get; internal set; }
         public bool IsSpawned { get; internal set; }
-        public bool IsOwner => NetworkManager.Singleton != null && OwnerClientId == NetworkManager.Singleton.LocalClientId;
+        public bool IsOwner => IsSpawned && NetworkManager.Singleton != null && OwnerClientId == NetworkManager.Singleton.LocalClientId;
     }
 
     public abstract class NetworkBehaviour : MonoBehaviour
