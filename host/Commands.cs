@@ -35,6 +35,8 @@ namespace Com.BriroRex.Titan.Host
                     return Click(lRest);
                 case "swipe":
                     return Swipe(lWords[1], Number(lWords, 2));
+                case "drag":
+                    return Drag(new Vector2(Number(lWords, 1), Number(lWords, 2)), new Vector2(Number(lWords, 3), Number(lWords, 4)));
                 case "set":
                     return SetValue(lWords[1], Number(lWords, 2));
                 case "quit":
@@ -108,6 +110,20 @@ namespace Com.BriroRex.Titan.Host
             return "swiped " + pName;
         }
 
+        /// <summary>Touches the screen at pFrom, moves to pTo over a few frames, releases.</summary>
+        public static string Drag(Vector2 pFrom, Vector2 pTo)
+        {
+            const int STEPS = 10;
+            for (int i = 0; i <= STEPS; i++)
+            {
+                Input.SetPointer(pFrom + (pTo - pFrom) * ((float)i / STEPS), true);
+                Game.Run(Game.FRAME);
+            }
+            Input.SetPointer(pTo, false);
+            Game.Run(Game.FRAME);
+            return "dragged";
+        }
+
         /// <summary>Moves a slider or picks a dropdown entry, as a player would.</summary>
         private static string SetValue(string pName, float pValue)
         {
@@ -149,12 +165,17 @@ namespace Com.BriroRex.Titan.Host
             return "clicked " + pName;
         }
 
-        private static Vector2 ScreenPoint(GameObject pObject)
+        /// <summary>Where the object is on the screen: its collider's centre, else its position.</summary>
+        public static Vector2 ScreenPoint(GameObject pObject)
         {
             Collider lCollider = pObject.GetComponent<Collider>();
-            if (lCollider == null || Camera.main == null) return new Vector2(Screen.width / 2f, Screen.height / 2f);
-            return Camera.main.WorldToScreenPoint(lCollider.bounds.center);
+            if (Camera.main == null) return new Vector2(Screen.width / 2f, Screen.height / 2f);
+            return Camera.main.WorldToScreenPoint(lCollider != null ? lCollider.bounds.center : pObject.transform.position);
         }
+
+        /// <summary>What a player can point at on the board: tappable objects, cards and slots.</summary>
+        private static bool OnBoard(GameObject pObject) =>
+            pObject.GetComponent<Collider>() is Collider c && c.enabled || pObject.GetComponent<PlayerScripts.Card>() != null || pObject.GetComponent<LevelManager.Slot>() != null;
 
         #endregion
 
@@ -214,14 +235,12 @@ namespace Com.BriroRex.Titan.Host
                     case Animator lAnimator:
                         if (lAnimator.currentStateName != null) yield return "state " + lAnimator.currentStateName;
                         break;
-                    case Collider lCollider:
-                        if (lCollider.enabled && Camera.main != null)
-                        {
-                            Vector2 lPoint = ScreenPoint(pObject);
-                            yield return "at " + lPoint.x.ToString("0", CultureInfo.InvariantCulture) + " " + lPoint.y.ToString("0", CultureInfo.InvariantCulture);
-                        }
-                        break;
                 }
+            }
+            if (Camera.main != null && OnBoard(pObject))
+            {
+                Vector2 lPoint = ScreenPoint(pObject);
+                yield return "at " + lPoint.x.ToString("0", CultureInfo.InvariantCulture) + " " + lPoint.y.ToString("0", CultureInfo.InvariantCulture);
             }
         }
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using Com.BriroRex.Titan.Host;
 using Com.BriroRex.Titan.Host.Scenes;
+using Com.BriroRex.Titan.PlayerScripts;
 using Com.BriroRex.Titan.Save;
 using UnityEngine;
 using UnityEngine.UI;
@@ -54,6 +55,10 @@ namespace Com.BriroRex.Titan.Tests
             Assert.Equal("StarSkin2", SaveManager.Instance.SelectedStarSkin.name);
             Assert.Equal(0f, Highlight("StarSlot1"));
             Assert.Equal(1f, Highlight("StarSlot2"));
+
+            Card lDealt = Object.Instantiate(GameScene.Card.GetComponent<Card>());
+            lDealt.Init(new ActionCardInfo { actionCardSign = ActionCardSign.Star, power = 3 }, null, (Player)null);
+            Assert.Equal("StarSkin2", lDealt.transform.Find("Background").GetComponent<SpriteRenderer>().sprite.name);
         }
 
         [Fact]

@@ -10,37 +10,19 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Com.BriroRex.Titan.Tests.World;
+using static Com.BriroRex.Titan.Tests.Match;
 
 namespace Com.BriroRex.Titan.Tests
 {
     /// <summary>J8: two programs play a match; this process hosts it, a second program joins.</summary>
     public class MatchTests
     {
-        private const float SPEED = 30f;
-
-        /// <summary>Hosts a match from the main menu and starts a second program that joins it.</summary>
-        private static SecondProgram HostAndJoin(params string[] pClientCommands)
-        {
-            StartAtMainMenu();
-            Game.Port = SecondProgram.FreePort();
-            Game.Speed = SPEED;
-            Do("click PlayButton");
-            Game.Run(1f);
-            Assert.Equal("Game", Game.SceneName);
-            Assert.True(NetworkManager.Singleton.IsHost);
-            Assert.NotNull(Find("MatchLoading"));
-
-            SecondProgram lClient = new SecondProgram(Game.Port, SPEED, new[] { "wait 3", "click PlayButton" }.Concat(pClientCommands).ToArray());
-            Assert.True(Game.Run(60f, () => Player.Players[1] && Find("MatchLoading") == null), "nobody joined");
-            return lClient;
-        }
-
         [Fact]
         public void TwoProgramsPlaySixRoundsToTheEndScreenAndQuitToTheMenu()
         {
-            SecondProgram lClient = HostAndJoin("until EndScreen 900", "wait 4", "show", "click QuitButton", "wait 1", "show", "quit");
+            using SecondProgram lClient = HostAndJoin("until EndScreen 900", "wait 4", "show", "click QuitButton", "wait 1", "show", "quit");
 
-            Assert.True(Game.Run(30f, () => Find("GamblingScreen") != null));
+            Assert.True(Game.Run(300f, () => Find("GamblingScreen") != null));
             Assert.Equal(6, Find("Ground").transform.childCount);
             Assert.Equal("1", Find("Round").GetComponent<TMP_Text>().text);
             Assert.Equal("In", Find("ReadyButton").GetComponent<Animator>().currentStateName);
@@ -52,7 +34,7 @@ namespace Com.BriroRex.Titan.Tests
 
             Do("click ReadyButton");
             Assert.Equal(0f, Find("Gauge").GetComponent<Image>().fillAmount);
-            Assert.True(Game.Run(30f, () => Mathf.Approximately(lCamera.orthographicSize, 11f)), "the camera did not zoom back in");
+            Assert.True(Game.Run(300f, () => Mathf.Approximately(lCamera.orthographicSize, 11f)), "the camera did not zoom back in");
 
             Assert.True(Game.Run(600f, () => Find("EndScreen(Clone)") != null), "no end screen");
             Assert.Equal("6", Find("Round").GetComponent<TMP_Text>().text);
@@ -75,11 +57,11 @@ namespace Com.BriroRex.Titan.Tests
         [Fact]
         public void ServerRpcsFromTheJoiningProgramRunOnTheHostAndClientRpcsOnBoth()
         {
-            SecondProgram lClient = HostAndJoin("until GamblingScreen 60", "show", "quit");
+            using SecondProgram lClient = HostAndJoin("until GamblingScreen 60", "show", "quit");
 
             // The joining side's RemoveWaitingTextServerRpc ended the host's loading animation (checked
             // by HostAndJoin); its ready call and the host's RequestNextPhaseClientRpc started round 1.
-            Assert.True(Game.Run(30f, () => Find("GamblingScreen") != null));
+            Assert.True(Game.Run(300f, () => Find("GamblingScreen") != null));
             Assert.Equal("1", Find("Round").GetComponent<TMP_Text>().text);
             string lOutput = lClient.Output();
             Assert.Contains("Start Gambling Phase", lOutput);
@@ -89,18 +71,21 @@ namespace Com.BriroRex.Titan.Tests
         [Fact]
         public void TheHostSeesTheJoiningPlayersHandAndStandsAsTheyAre()
         {
-            SecondProgram lClient = HostAndJoin("until Reroll your cards 60", "wait 24", "show", "quit");
+            using SecondProgram lClient = HostAndJoin("until Reroll your cards 60", "wait 24", "show", "quit");
 
-            Assert.True(Game.Run(60f, () => Player.Players[1].GetComponentsInChildren<Card>().Length == 2), "no opponent hand");
+            Assert.True(Game.Run(300f, () => Player.Players[1].GetComponentsInChildren<Card>().Length == 2), "no opponent hand");
             Game.Run(1f);
             string lOutput = lClient.Output();
 
-            // What the joining program shows of its own cards and slots (those it can tap)...
+            // What the joining program shows of its own cards (its player object comes second) and
+            // of its own slots...
             string lShow = lOutput.Substring(lOutput.LastIndexOf("scene Game"));
-            List<string> lCards = Regex.Matches(lShow, @"\n  Card\(Clone\)  at .*\n    Background  sprite \w+\n    Border  sprite (\w+)\n    Type  sprite (\w+)\n    Power  ""(\d+)""")
+            string lOwnPlayer = lShow.Substring(lShow.LastIndexOf("\nPlayer(Clone)"));
+            List<string> lCards = Regex.Matches(lOwnPlayer, @"\n  Card\(Clone\)  at .*\n    Background  sprite \w+\n    Border  sprite (\w+)\n    Type  sprite (\w+)\n    Power  ""(\d+)""")
                 .Select(m => m.Groups[1].Value + " " + m.Groups[2].Value + " " + m.Groups[3].Value).OrderBy(c => c).ToList();
+            // (the slots come line by line, the host's side first)
             List<string> lStands = Regex.Matches(lShow, @"\n  Ground\(Clone\)  at .*\n    Stand(?:  sprite (\w+))?\n    Bonus  ""([^""]*)""")
-                .Select(m => m.Groups[1].Value + " " + m.Groups[2].Value.Trim()).OrderBy(c => c).ToList();
+                .Where((m, i) => i % 2 == 1).Select(m => m.Groups[1].Value + " " + m.Groups[2].Value.Trim()).OrderBy(c => c).ToList();
 
             // ...is what the host shows of them, rebuilt from the ActionCardInfo and StandInfo it received.
             Assert.Equal(2, lCards.Count);

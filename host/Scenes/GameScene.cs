@@ -148,6 +148,7 @@ namespace Com.BriroRex.Titan.Host.Scenes
             Set(lCard, "_typeSprites", Sprites("Attack", "Defense"));
             Set(lCard, "_borderSprites", Sprites("StarBorder", "SunBorder", "MoonBorder", "CloudBorder"));
             Set(lCard, "_boostedColor", new Color(1f, 0.8f, 0.2f));
+            Set(lCard, "_speed", 20f);
             Set(lCard, "_startY", 1f);
             Set(lCard, "_startZ", 2f);
             Set(lCard, "_rollDuration", 0.5f);
@@ -238,12 +239,12 @@ namespace Com.BriroRex.Titan.Host.Scenes
 
         private static GameObject CoinHud()
         {
-            GameObject lObject = Prefab("CoinHUD", typeof(RectTransform), typeof(CoinHUD));
+            GameObject lObject = Prefab("CoinHUD", typeof(RectTransform), typeof(ParticleSystemForceField), typeof(CoinHUD));
             RectTransform lRect = (RectTransform)lObject.transform;
             lRect.anchorMin = new Vector2(0.7f, 0.02f);
             lRect.anchorMax = new Vector2(0.98f, 0.08f);
             CoinHUD lHud = lObject.GetComponent<CoinHUD>();
-            lHud.particleSystemForceField = Child(lObject, "ForceField", typeof(ParticleSystemForceField)).GetComponent<ParticleSystemForceField>();
+            lHud.particleSystemForceField = lObject.GetComponent<ParticleSystemForceField>();
             Set(lHud, "_textMeshPro", Child(lObject, "Money", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
             Set(lHud, "_duration", 0.2f);
             Set(lHud, "_scalePunch", new Vector3(0.2f, 0.2f, 0.2f));

@@ -134,7 +134,7 @@ namespace DG.Tweening
     public static class DOVirtual
     {
         public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true) =>
-            new Tweener(null, 0f, null, (p, e) => { }) { delay = delay, ignoreTimeScale = ignoreTimeScale }.OnComplete(callback);
+            new Tweener(null, 0f, null, (p, end) => { if (end) callback(); }) { delay = delay, ignoreTimeScale = ignoreTimeScale };
     }
 
     internal static class EaseCurves

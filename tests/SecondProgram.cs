@@ -12,7 +12,7 @@ namespace Com.BriroRex.Titan.Tests
     /// A second copy of the program, as a second player starts it: its commands piped in, what it
     /// prints gathered.
     /// </summary>
-    public sealed class SecondProgram
+    public sealed class SecondProgram : IDisposable
     {
         private readonly Process _process;
         private readonly StringBuilder _output = new StringBuilder();
@@ -45,6 +45,12 @@ namespace Com.BriroRex.Titan.Tests
             _process.BeginOutputReadLine();
             _process.StandardInput.Write(string.Join("\n", pCommands) + "\n");
             _process.StandardInput.Close();
+        }
+
+        public void Dispose()
+        {
+            if (!_process.HasExited) _process.Kill();
+            _process.Dispose();
         }
 
         /// <summary>Everything it printed, once it has quit.</summary>
