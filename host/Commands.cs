@@ -157,9 +157,12 @@ namespace Com.BriroRex.Titan.Host
             }
             else
             {
+                // As Unity's event system does, only active and enabled handlers get the events.
                 PointerEventData lData = new PointerEventData(null) { position = ScreenPoint(lObject) };
-                foreach (IPointerDownHandler lHandler in lObject.GetComponents<IPointerDownHandler>()) lHandler.OnPointerDown(lData);
-                foreach (IPointerUpHandler lHandler in lObject.GetComponents<IPointerUpHandler>()) lHandler.OnPointerUp(lData);
+                foreach (IPointerDownHandler lHandler in lObject.GetComponents<IPointerDownHandler>())
+                    if (((Behaviour)lHandler).isActiveAndEnabled) lHandler.OnPointerDown(lData);
+                foreach (IPointerUpHandler lHandler in lObject.GetComponents<IPointerUpHandler>())
+                    if (((Behaviour)lHandler).isActiveAndEnabled) lHandler.OnPointerUp(lData);
                 Game.Run(Game.FRAME);
             }
             return "clicked " + pName;

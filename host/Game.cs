@@ -39,6 +39,7 @@ namespace Com.BriroRex.Titan.Host
             Assets.Reset();
             MainMenuScene.Reset();
             GameScene.Reset();
+            FtueScene.Reset();
             QuitRequested = false;
 
             // Unity's editor runs in the project folder, where the scripts find "Assets/...".

@@ -44,8 +44,13 @@ namespace DG.Tweening
         {
             if (!started) { started = true; Begin(); }
             killed = true;
-            Apply(1f, true);
-            onComplete?.Invoke();
+            // As DOTween's safe mode does, an error in a tween's callback is logged and the others go on.
+            try
+            {
+                Apply(1f, true);
+                onComplete?.Invoke();
+            }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         internal void Advance(float pDelta)

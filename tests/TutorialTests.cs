@@ -1,0 +1,100 @@
+using System.IO;
+using System.Linq;
+using Com.BriroRex.Titan.FTUE;
+using Com.BriroRex.Titan.Host;
+using Com.BriroRex.Titan.PlayerScripts;
+using Com.BriroRex.Titan.Save;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using static Com.BriroRex.Titan.Tests.World;
+using static Com.BriroRex.Titan.Tests.Match;
+
+namespace Com.BriroRex.Titan.Tests
+{
+    /// <summary>J12: the tutorial, followed as a first-time player follows it.</summary>
+    public class TutorialTests
+    {
+        private static FTUEPlayer Learner => Find("Player").GetComponent<FTUEPlayer>();
+        private static FTUEPlayer Opponent => Find("Opponent").GetComponent<FTUEPlayer>();
+        private static Card[] Cards(FTUEPlayer pPlayer) => pPlayer.GetComponentsInChildren<Card>();
+        private static GameObject Shown => Find("Dialogs").transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(d => d.activeSelf);
+
+        /// <summary>Waits for the dialog pName, checks it types its text, and lets it time out.</summary>
+        private static void Read(string pName)
+        {
+            Assert.True(Game.Run(60f, () => Shown?.name == pName), "no dialog " + pName);
+            TMP_Text lText = Shown.GetComponentInChildren<TMP_Text>();
+            Game.Run(0.4f);
+            Assert.InRange(lText.maxVisibleCharacters, 0, lText.text.Length - 1);
+            Assert.True(Game.Run(3f, () => lText.maxVisibleCharacters >= lText.text.Length), "the text was not typed");
+            Assert.True(Game.Run(10f, () => Shown == null || Shown.name != pName), pName + " did not time out");
+        }
+
+        [Fact]
+        public void FollowingTheDialogsRunsTheTutorialToTheMainMenuWhichTheNextStartOpens()
+        {
+            string lData = World.Start();
+            Game.Run(2.5f);
+            Assert.Equal("FTUE", Game.SceneName);
+
+            Read("Welcome");
+            Read("DragHint");
+            Assert.Single(Cards(Learner));
+            Assert.NotNull(Find("CardPreview(Clone)"));
+            Card lAttack = Cards(Learner)[0];
+            Drag(At(lAttack), At(Learner.slots[0]));
+            int lGain = lAttack.cardInfo.power;
+            Assert.Equal(4 + 2, lGain);
+
+            Read("RerollHint");
+            Assert.Equal(10 + lGain, Learner.Money);
+            Assert.Equal("16", Find("PlayerCoins").GetComponentInChildren<TMP_Text>().text);
+            GameObject lHint = Find("Hand(Clone)");
+            Assert.NotNull(lHint);
+            Do("click RerollButton");
+            Game.Run(1f);
+            Assert.False(lHint, "the reroll hint is still shown");
+            Assert.Equal(15, Learner.Money);
+
+            Read("StandHint");
+            Do("click RerollStand(Clone)");
+            Game.Run(1f);
+            Assert.Equal(14, Learner.Money);
+
+            Read("ReadyHint");
+            Do("click ReadyButton(Clone)");
+            Read("RoundHint");
+            Read("PlaceHint");
+            Assert.Equal(6, Find("Ground").transform.childCount);
+            Assert.Equal(2, Cards(Opponent).Length);
+            Card[] lHand = Cards(Learner);
+            Drag(At(lHand[0]), At(Learner.slots[0]));
+            Drag(At(lHand[1]), At(Learner.slots[1]));
+            Game.Run(1f);
+            Assert.Equal(2, Opponent.slots.Count(s => s.cardOnSlot != null));
+
+            Read("EndHint");
+            Assert.True(Game.Run(5f, () => Game.SceneName == "MainMenu"), "the main menu did not load");
+            Game.Run(1f);
+            Assert.NotNull(Find("MainMenu(Clone)"));
+            Game.Quit();
+
+            World.Start(lData);
+            Game.Run(2.5f);
+            Assert.Equal("MainMenu", Game.SceneName);
+        }
+
+        [Fact]
+        public void TheSkipButtonEndsTheTutorialTheSameWay()
+        {
+            string lData = World.Start();
+            Game.Run(2.5f);
+            Read("Welcome");
+
+            Do("click SkipButton");
+            Assert.True(Game.Run(5f, () => Game.SceneName == "MainMenu"), "the main menu did not load");
+            Assert.True(SaveManager.Instance.saveData.passedTuto);
+        }
+    }
+}
