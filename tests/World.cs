@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Com.BriroRex.Titan.Host;
@@ -24,6 +25,7 @@ namespace Com.BriroRex.Titan.Tests
         public static string Start(string pDataFolder = null)
         {
             pDataFolder ??= NewDataFolder();
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             // A new world is a new program: the scripts' static state starts over too.
             typeof(UI.UIManager).GetField("_isGameAlreadyLaunched", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             UI.UIManager.CurrentPopups.Clear();
