@@ -193,18 +193,8 @@ namespace Com.BriroRex.Titan.Host.Scenes
             return lPlayer;
         }
 
-        private static CoinHUD CoinHud(GameObject pCanvas, string pName, float pY)
-        {
-            GameObject lObject = Child(pCanvas, pName, typeof(RectTransform), typeof(ParticleSystemForceField), typeof(CoinHUD));
-            ((RectTransform)lObject.transform).anchorMin = new Vector2(0.7f, pY);
-            ((RectTransform)lObject.transform).anchorMax = new Vector2(0.98f, pY + 0.06f);
-            CoinHUD lHud = lObject.GetComponent<CoinHUD>();
-            lHud.particleSystemForceField = lObject.GetComponent<ParticleSystemForceField>();
-            Set(lHud, "_textMeshPro", Child(lObject, "Money", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
-            Set(lHud, "_duration", 0.2f);
-            Set(lHud, "_scalePunch", new Vector3(0.2f, 0.2f, 0.2f));
-            return lHud;
-        }
+        private static CoinHUD CoinHud(GameObject pCanvas, string pName, float pY) =>
+            GameScene.SetUpCoinHud(Child(pCanvas, pName, typeof(RectTransform), typeof(ParticleSystemForceField), typeof(CoinHUD)), pY);
 
         private static GameObject _preview, _rerollStand, _readyButton;
 

@@ -240,15 +240,21 @@ namespace Com.BriroRex.Titan.Host.Scenes
         private static GameObject CoinHud()
         {
             GameObject lObject = Prefab("CoinHUD", typeof(RectTransform), typeof(ParticleSystemForceField), typeof(CoinHUD));
-            RectTransform lRect = (RectTransform)lObject.transform;
-            lRect.anchorMin = new Vector2(0.7f, 0.02f);
-            lRect.anchorMax = new Vector2(0.98f, 0.08f);
-            CoinHUD lHud = lObject.GetComponent<CoinHUD>();
-            lHud.particleSystemForceField = lObject.GetComponent<ParticleSystemForceField>();
-            Set(lHud, "_textMeshPro", Child(lObject, "Money", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
+            SetUpCoinHud(lObject, 0.02f);
+            return lObject;
+        }
+
+        /// <summary>A money counter at height pY, the force field its coins fly to on the same object.</summary>
+        public static CoinHUD SetUpCoinHud(GameObject pObject, float pY)
+        {
+            ((RectTransform)pObject.transform).anchorMin = new Vector2(0.7f, pY);
+            ((RectTransform)pObject.transform).anchorMax = new Vector2(0.98f, pY + 0.06f);
+            CoinHUD lHud = pObject.GetComponent<CoinHUD>();
+            lHud.particleSystemForceField = pObject.GetComponent<ParticleSystemForceField>();
+            Set(lHud, "_textMeshPro", Child(pObject, "Money", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
             Set(lHud, "_duration", 0.2f);
             Set(lHud, "_scalePunch", new Vector3(0.2f, 0.2f, 0.2f));
-            return lObject;
+            return lHud;
         }
 
         private static GameObject RoundHud()
