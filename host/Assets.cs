@@ -48,7 +48,7 @@ namespace Com.BriroRex.Titan.Host
         private static AudioMixer MakeMixer()
         {
             AudioMixer lMixer = new AudioMixer { name = "MusicMixer" };
-            lMixer.groups.Add(new AudioMixerGroup { name = "Master", audioMixer = lMixer });
+            lMixer.groups.Add(new AudioMixerGroup { name = "Master" });
             lMixer.snapshots.Add(new AudioMixerSnapshot { name = "FilterOn", audioMixer = lMixer });
             lMixer.snapshots.Add(new AudioMixerSnapshot { name = "FilterOff", audioMixer = lMixer });
             return lMixer;

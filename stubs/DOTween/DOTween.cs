@@ -31,8 +31,6 @@ namespace DG.Tweening
         internal abstract void Begin();
         internal abstract void Apply(float pProgress, bool pEnd);
 
-        public bool IsActive() => !killed;
-
         public void Kill(bool complete = false)
         {
             if (killed) return;
@@ -91,7 +89,6 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease, float overshoot) where T : Tween { t.SetEase(ease); t.overshoot = overshoot; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.ignoreTimeScale = isIndependentUpdate; return t; }
     }
 
     public static class DOTween
@@ -233,8 +230,6 @@ namespace DG.Tweening
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
             To(target, duration, () => target.localScale, v => target.localScale = v, s => endValue);
-
-        public static Tweener DOScale(this Transform target, float endValue, float duration) => target.DOScale(Vector3.one * endValue, duration);
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration) =>
             To(target, duration, () => target.localScale, v => target.localScale = v, s => new Vector3(endValue, s.y, s.z));

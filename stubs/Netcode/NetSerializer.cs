@@ -59,8 +59,6 @@ namespace Unity.Netcode
         {
             readonly BinaryWriter _writer;
             public Writer(BinaryWriter pWriter) { _writer = pWriter; }
-            public bool IsReader => false;
-            public bool IsWriter => true;
             public void SerializeValue(ref int value) => _writer.Write(value);
             public void SerializeValue(ref bool value) => _writer.Write(value);
             public void SerializeValue(ref float value) => _writer.Write(value);
@@ -74,8 +72,6 @@ namespace Unity.Netcode
         {
             readonly BinaryReader _reader;
             public Reader(BinaryReader pReader) { _reader = pReader; }
-            public bool IsReader => true;
-            public bool IsWriter => false;
             public void SerializeValue(ref int value) => value = _reader.ReadInt32();
             public void SerializeValue(ref bool value) => value = _reader.ReadBoolean();
             public void SerializeValue(ref float value) => value = _reader.ReadSingle();

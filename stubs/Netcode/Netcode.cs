@@ -18,8 +18,6 @@ namespace Unity.Netcode
 
     public interface IReaderWriter
     {
-        bool IsReader { get; }
-        bool IsWriter { get; }
         void SerializeValue(ref int value);
         void SerializeValue(ref bool value);
         void SerializeValue(ref float value);
@@ -33,8 +31,6 @@ namespace Unity.Netcode
     {
         readonly TReaderWriter _implementation;
         public BufferSerializer(TReaderWriter implementation) { _implementation = implementation; }
-        public bool IsReader => _implementation.IsReader;
-        public bool IsWriter => _implementation.IsWriter;
         public void SerializeValue(ref int value) => _implementation.SerializeValue(ref value);
         public void SerializeValue(ref bool value) => _implementation.SerializeValue(ref value);
         public void SerializeValue(ref float value) => _implementation.SerializeValue(ref value);
@@ -54,7 +50,6 @@ namespace Unity.Netcode
 
     public abstract class NetworkBehaviour : MonoBehaviour
     {
-        public NetworkManager NetworkManager => NetworkManager.Singleton;
         public NetworkObject NetworkObject => GetComponent<NetworkObject>();
         public bool IsServer => NetworkManager.Singleton != null && NetworkManager.Singleton.IsServer;
         public bool IsClient => NetworkManager.Singleton != null && NetworkManager.Singleton.IsClient;
@@ -63,7 +58,6 @@ namespace Unity.Netcode
         public ulong OwnerClientId => NetworkObject != null ? NetworkObject.OwnerClientId : 0;
 
         public virtual void OnNetworkSpawn() { }
-        public virtual void OnNetworkDespawn() { }
         public virtual void OnDestroy() { }
     }
 }

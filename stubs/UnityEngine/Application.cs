@@ -52,8 +52,6 @@ namespace UnityEngine
         /// <summary>What the host does once OnApplicationQuit has been sent.</summary>
         public static Action quitting;
 
-        public static bool isPlaying => true;
-
         public static void Quit()
         {
             EngineLoop.SendQuit();

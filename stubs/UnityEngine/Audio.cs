@@ -10,12 +10,11 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency == 0 ? 0f : (float)samples / frequency;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     public static class AudioListener
@@ -34,7 +33,6 @@ namespace UnityEngine
         float _time;
 
         public bool isPlaying => _playing;
-        public float time => _time;
 
         public void Play()
         {
@@ -84,10 +82,7 @@ namespace UnityEngine.Audio
         }
     }
 
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer;
-    }
+    public class AudioMixerGroup : Object { }
 
     public class AudioMixerSnapshot : Object
     {

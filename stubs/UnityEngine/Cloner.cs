@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object pOriginal, Transform pParent, bool pWorldPositionStays)
+        internal static Object Instantiate(Object pOriginal, Transform pParent)
         {
             if (pOriginal is null) throw new ArgumentException("The Object you want to instantiate is null.");
             Dictionary<object, object> lMap = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -34,11 +34,6 @@ namespace UnityEngine
             {
                 lClone.transform._parent = pParent;
                 pParent._children.Add(lClone.transform);
-                if (pWorldPositionStays)
-                {
-                    lClone.transform.position = lSource.transform.position;
-                    lClone.transform.rotation = lSource.transform.rotation;
-                }
             }
             else EngineLoop.roots.Add(lClone);
 

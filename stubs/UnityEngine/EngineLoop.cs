@@ -140,7 +140,7 @@ namespace UnityEngine
             foreach (Component lComponent in pObject._components.ToArray())
             {
                 if (lComponent._enabledCalled) { lComponent._enabledCalled = false; Send(lComponent, "OnDisable"); }
-                if (lComponent is MonoBehaviour lBehaviour) StopCoroutines(lBehaviour, null);
+                if (lComponent is MonoBehaviour lBehaviour) StopCoroutines(lBehaviour);
             }
             foreach (Transform lChild in pObject.transform._children.ToArray())
                 if (lChild.gameObject._activeSelf) Deactivate(lChild.gameObject);
@@ -191,7 +191,7 @@ namespace UnityEngine
             {
                 if (lComponent is Transform) { DestroyNow(lComponent.gameObject); return; }
                 if (lComponent._enabledCalled) { lComponent._enabledCalled = false; Send(lComponent, "OnDisable"); }
-                if (lComponent is MonoBehaviour lBehaviour) StopCoroutines(lBehaviour, null);
+                if (lComponent is MonoBehaviour lBehaviour) StopCoroutines(lBehaviour);
                 if (lComponent._awoken) Send(lComponent, "OnDestroy");
                 lComponent._destroyed = true;
                 lComponent.gameObject._components.Remove(lComponent);
@@ -211,18 +211,6 @@ namespace UnityEngine
         {
             foreach (GameObject lRoot in roots.ToArray())
                 if (!lRoot._dontDestroy) DestroyNow(lRoot);
-        }
-
-        internal static GameObject FindByName(GameObject pObject, string pName)
-        {
-            if (!pObject.activeInHierarchy) return null;
-            if (pObject.name == pName) return pObject;
-            foreach (Transform lChild in pObject.transform._children.ToArray())
-            {
-                GameObject lFound = FindByName(lChild.gameObject, pName);
-                if (lFound != null) return lFound;
-            }
-            return null;
         }
 
         /// <summary>Sends OnApplicationQuit to every object, as Application.Quit does.</summary>
@@ -250,10 +238,10 @@ namespace UnityEngine
             return lCoroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour pOwner, IEnumerator pRoutine)
+        internal static void StopCoroutines(MonoBehaviour pOwner)
         {
             foreach (Coroutine lCoroutine in s_coroutines)
-                if (lCoroutine.owner == (object)pOwner && (pRoutine == null || lCoroutine.routine == pRoutine)) lCoroutine.stopped = true;
+                if (lCoroutine.owner == (object)pOwner) lCoroutine.stopped = true;
         }
 
         // Runs one step; then decides what the coroutine waits for.
@@ -342,8 +330,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }
@@ -358,7 +344,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
 
         internal static void Advance(float pDelta)
         {

@@ -27,19 +27,10 @@ namespace UnityEngine
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T lClone = (T)Cloner.Instantiate(original, null, false);
-            Transform lTransform = lClone is GameObject g ? g.transform : (lClone as Component)?.transform;
-            if (lTransform != null) { lTransform.position = position; lTransform.rotation = rotation; }
-            return lClone;
-        }
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent);
 
         public static void Destroy(Object obj) => EngineLoop.QueueDestroy(obj);
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -97,7 +88,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform._parent == null || transform._parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string pTag) => tag == pTag;
 
         public void SetActive(bool value)
         {
@@ -154,9 +144,6 @@ namespace UnityEngine
             foreach (Component lComponent in _components.ToArray())
                 if (lComponent is MonoBehaviour) EngineLoop.Send(lComponent, methodName, value == null ? Array.Empty<object>() : new[] { value });
         }
-
-        public static GameObject Find(string name) =>
-            EngineLoop.roots.ToArray().Select(r => EngineLoop.FindByName(r, name)).FirstOrDefault(g => g != null);
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -166,7 +153,6 @@ namespace UnityEngine
         internal bool _awoken, _started, _enabledCalled;
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
@@ -174,7 +160,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public bool CompareTag(string pTag) => gameObject.tag == pTag;
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 
         internal virtual bool IsEnabled => true;
         internal virtual void Tick() { }
@@ -203,8 +188,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, routine);
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, null);
+        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
         public static void print(object message) => Debug.Log(message);
     }
 }

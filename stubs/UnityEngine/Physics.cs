@@ -24,9 +24,7 @@ namespace UnityEngine
         public static int touchCount => s_pressed || s_up ? 1 : 0;
         public static Touch[] touches => touchCount == 0 ? new Touch[0]
             : new[] { new Touch { position = s_position, phase = s_down ? TouchPhase.Began : s_up ? TouchPhase.Ended : TouchPhase.Moved } };
-        public static Touch GetTouch(int index) => touches[index];
         public static bool GetMouseButtonDown(int button) => button == 0 && s_down;
-        public static bool GetMouseButton(int button) => button == 0 && s_pressed;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
 
         /// <summary>The host's pointer for the coming frame: down, held or released at a screen point.</summary>
@@ -54,14 +52,12 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Orthographic = true;
         [SerializeField] float m_OrthographicSize = 5f;
-        [SerializeField] float m_FieldOfView = 60f;
 
         public static Camera main =>
             EngineLoop.components.OfType<Camera>().FirstOrDefault(c => !c._destroyed && c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"));
 
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
         public float aspect => (float)Screen.width / Screen.height;
 
         public Vector3 ViewportToWorldPoint(Vector3 position)
@@ -159,8 +155,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, ~0);
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;

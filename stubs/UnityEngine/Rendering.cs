@@ -8,16 +8,13 @@ namespace UnityEngine
 {
     public class Texture2D : Object
     {
-        public int width, height;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     /// <summary>A blank placeholder picture with a name.</summary>
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class Material : Object
@@ -25,16 +22,6 @@ namespace UnityEngine
         readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         readonly HashSet<string> _keywords = new HashSet<string>();
-
-        public Material() { }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            foreach (var p in source._floats) _floats[p.Key] = p.Value;
-            foreach (var p in source._colors) _colors[p.Key] = p.Value;
-            _keywords.UnionWith(source._keywords);
-        }
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public float GetFloat(string pName) => _floats.TryGetValue(pName, out float v) ? v : 0f;
@@ -49,17 +36,11 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] Material m_Material;
         [SerializeField] Bounds m_LocalBounds = new Bounds(Vector3.zero, Vector3.one);
         Material _instance;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Material sharedMaterial { get => m_Material; set { m_Material = value; _instance = null; } }
-        public Material material
-        {
-            get => _instance ??= m_Material == null ? new Material { name = "Default (Instance)" } : new Material(m_Material) { name = m_Material.name + " (Instance)" };
-            set => _instance = value;
-        }
+        public Material material => _instance ??= new Material { name = "Default (Instance)" };
         public Bounds localBounds { get => m_LocalBounds; set => m_LocalBounds = value; }
         public Bounds bounds
         {
@@ -85,7 +66,6 @@ namespace UnityEngine
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
@@ -108,27 +88,23 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public List<AnimatorState> states = new List<AnimatorState>();
-        readonly HashSet<string> _triggers = new HashSet<string>();
         AnimatorState _current;
         float _time;
         bool _running;
 
         public string currentStateName => _current?.name;
-        public bool HasTrigger(string pName) => _triggers.Contains(pName);
 
         public void SetTrigger(string pName)
         {
-            _triggers.Add(pName);
             AnimatorState lState = states.FirstOrDefault(s => s.trigger == pName);
             if (lState == null) return;
-            _triggers.Remove(pName);
             _current = lState;
             _time = 0f;
             _running = true;
-            foreach (StateMachineBehaviour lBehaviour in lState.behaviours) lBehaviour.OnStateEnter(this, Info(lState), 0);
         }
 
-        public void ResetTrigger(string pName) => _triggers.Remove(pName);
+        /// <summary>Triggers enter their state at once, so none is left pending to clear.</summary>
+        public void ResetTrigger(string pName) { }
 
         static AnimatorStateInfo Info(AnimatorState pState) => new AnimatorStateInfo { shortNameHash = pState.name.GetHashCode(), length = pState.length };
 

@@ -13,8 +13,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
@@ -50,8 +48,6 @@ namespace UnityEngine.Events
         /// <summary>What the scene's inspector would set: a call to pMethodName on pTarget.</summary>
         public void AddPersistentListener(Object pTarget, string pMethodName, params object[] pArguments) =>
             m_PersistentCalls.Add(new PersistentCall { target = pTarget, methodName = pMethodName, arguments = pArguments });
-
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
         protected void InvokePersistent(object[] pDynamic)
         {
@@ -99,13 +95,12 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : Behaviour { public static EventSystem current; }
+    public class EventSystem : Behaviour { }
 
     public class PointerEventData
     {
         public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -160,13 +155,9 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
-        [SerializeField] float m_MinValue;
-        [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get => m_MinValue; set => m_MinValue = value; }
-        public float maxValue { get => m_MaxValue; set => m_MaxValue = value; }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public float value
@@ -174,7 +165,7 @@ namespace UnityEngine.UI
             get => m_Value;
             set
             {
-                float lValue = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                float lValue = Mathf.Clamp01(value);
                 if (lValue == m_Value) return;
                 m_Value = lValue;
                 m_OnValueChanged.Invoke(lValue);
