@@ -57,10 +57,10 @@ namespace Com.BriroRex.Titan.Host.Scenes
             Set(lLevel, "_basicGroundPrefab", GameScene.Ground);
             Set(lLevel, "_shadedGroundPrefab", GameScene.Ground);
             Set(lLevel, "_playersSideColor", new[] { new Color(0.6f, 0.8f, 1f), new Color(1f, 0.7f, 0.6f) });
-            Set(lLevel, "_rerollStand", RerollStand());
+            Set(lLevel, "_rerollStand", RerollStand);
             Set(lLevel, "_canvas", lCanvas.transform);
             Set(lLevel, "_animationDuration", 2f);
-            Set(lLevel, "_readyButton", ReadyButton());
+            Set(lLevel, "_readyButton", ReadyButton);
             Set(lLevel, "_ftuePlayers", new List<FTUEPlayer> { lPlayer, lAi });
             Button lSkip = UIButton(lCanvas, "SkipButton", "Skip");
             lSkip.onClick.AddPersistentListener(lLevel, "SaveTutoPassed");
@@ -184,7 +184,7 @@ namespace Com.BriroRex.Titan.Host.Scenes
             Set(lPlayer, "m_ftueStandDeck", lPlayer.GetComponent<FTUEStandDeck>());
             Set(lPlayer, "m_cardViewLayer", (LayerMask)(1 << GameScene.CARD_LAYER));
             Set(lPlayer, "m_fieldLayer", (LayerMask)(1 << GameScene.FIELD_LAYER));
-            Set(lPlayer, "m_cardPreview", CardPreview());
+            Set(lPlayer, "m_cardPreview", CardPreview);
             Set(lPlayer, "m_coinHud", pCoins);
             Set(lPlayer, "m_coinForceField", pCoins.particleSystemForceField);
             Set(lPlayer.GetComponent<FTUEDeck>(), "_cards", new List<FTUECardSet>(System.Array.ConvertAll(pDeck, c => new FTUECardSet { sign = c.pSign, attack = c.pPower })));
@@ -199,37 +199,38 @@ namespace Com.BriroRex.Titan.Host.Scenes
         private static GameObject _preview, _rerollStand, _readyButton;
 
         /// <summary>The ghost that shows where a card is awaited.</summary>
-        private static GameObject CardPreview()
+        private static GameObject CardPreview => _preview ??= MakeCardPreview();
+        private static GameObject RerollStand => _rerollStand ??= MakeRerollStand();
+        private static GameObject ReadyButton => _readyButton ??= MakeReadyButton();
+
+        private static GameObject MakeCardPreview()
         {
-            if (_preview) return _preview;
-            _preview = Prefab("CardPreview", typeof(MeshRenderer), typeof(CardPreview));
-            Set(_preview.GetComponent<CardPreview>(), "_moveSpeed", 6f);
-            Set(_preview.GetComponent<CardPreview>(), "_minColor", new Color(1f, 1f, 1f, 0.1f));
-            Set(_preview.GetComponent<CardPreview>(), "_maxColor", new Color(1f, 1f, 1f, 0.6f));
-            return _preview;
+            GameObject lPreview = Prefab("CardPreview", typeof(MeshRenderer), typeof(CardPreview));
+            Set(lPreview.GetComponent<CardPreview>(), "_moveSpeed", 6f);
+            Set(lPreview.GetComponent<CardPreview>(), "_minColor", new Color(1f, 1f, 1f, 0.1f));
+            Set(lPreview.GetComponent<CardPreview>(), "_maxColor", new Color(1f, 1f, 1f, 0.6f));
+            return lPreview;
         }
 
-        private static GameObject RerollStand()
+        private static GameObject MakeRerollStand()
         {
-            if (_rerollStand) return _rerollStand;
-            _rerollStand = Prefab("RerollStand", typeof(SphereCollider), typeof(FTUERerollStand));
-            FTUERerollStand lHandle = _rerollStand.GetComponent<FTUERerollStand>();
-            GameScene.SetUpRerollStand(_rerollStand, lHandle);
+            GameObject lStand = Prefab("RerollStand", typeof(SphereCollider), typeof(FTUERerollStand));
+            FTUERerollStand lHandle = lStand.GetComponent<FTUERerollStand>();
+            GameScene.SetUpRerollStand(lStand, lHandle);
             Set(lHandle, "_handTuto", GameScene.Hand);
-            Set(lHandle, "m_ball", Child(_rerollStand, "Ball").transform);
-            return _rerollStand;
+            Set(lHandle, "m_ball", Child(lStand, "Ball").transform);
+            return lStand;
         }
 
-        private static GameObject ReadyButton()
+        private static GameObject MakeReadyButton()
         {
-            if (_readyButton) return _readyButton;
-            _readyButton = Prefab("ReadyButton", typeof(RectTransform), typeof(Image), typeof(Button), typeof(ReadyButton));
-            Label(_readyButton, "Label", "Ready");
-            ReadyButton lReady = _readyButton.GetComponent<ReadyButton>();
-            Set(lReady, "_animator", States(_readyButton, ("In", 0.2f, null), ("Out", 0.2f, null)));
-            Set(lReady, "_button", _readyButton.GetComponent<Button>());
-            _readyButton.GetComponent<Button>().onClick.AddPersistentListener(lReady, "OnClick");
-            return _readyButton;
+            GameObject lButton = Prefab("ReadyButton", typeof(RectTransform), typeof(Image), typeof(Button), typeof(ReadyButton));
+            Label(lButton, "Label", "Ready");
+            ReadyButton lReady = lButton.GetComponent<ReadyButton>();
+            Set(lReady, "_animator", States(lButton, ("In", 0.2f, null), ("Out", 0.2f, null)));
+            Set(lReady, "_button", lButton.GetComponent<Button>());
+            lButton.GetComponent<Button>().onClick.AddPersistentListener(lReady, "OnClick");
+            return lButton;
         }
 
         internal static void Reset()

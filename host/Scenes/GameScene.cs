@@ -87,19 +87,16 @@ namespace Com.BriroRex.Titan.Host.Scenes
             EndScene();
         }
 
-        /// <summary>The main camera (orthographic, looking down, shakable, with its colour effects) under pParent.</summary>
+        /// <summary>The main camera (orthographic, looking down, shakable, with its colour effects) under pParent's GameCamera.</summary>
         public static Camera Camera(GameObject pParent)
         {
             GameCamera lGameCamera = pParent.GetComponent<GameCamera>();
-            if (lGameCamera != null)
-            {
-                Set(lGameCamera, "_moveInDuration", 0.5f);
-                lGameCamera._moveOutDuration = 0.5f;
-                lGameCamera._camSizeDivisor = 4f;
-                lGameCamera._camDezoomBonus = 2f;
-                Set(lGameCamera, "_moveInEase", Ease.OutCubic);
-                Set(lGameCamera, "_moveOutEase", Ease.InOutCubic);
-            }
+            Set(lGameCamera, "_moveInDuration", 0.5f);
+            lGameCamera._moveOutDuration = 0.5f;
+            lGameCamera._camSizeDivisor = 4f;
+            lGameCamera._camDezoomBonus = 2f;
+            Set(lGameCamera, "_moveInEase", Ease.OutCubic);
+            Set(lGameCamera, "_moveOutEase", Ease.InOutCubic);
             GameObject lObject = Child(pParent, "Main Camera", typeof(Camera), typeof(ShakeInstance), typeof(Volume));
             lObject.tag = "MainCamera";
             lObject.transform.localRotation = Quaternion.Euler(90, 0, 0);
