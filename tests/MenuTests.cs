@@ -1,7 +1,7 @@
 using Com.BriroRex.Titan.Host;
 using Com.BriroRex.Titan.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using static Com.BriroRex.Titan.Tests.World;
 
@@ -103,12 +103,13 @@ namespace Com.BriroRex.Titan.Tests
             Game.Run(0.4f);
             Assert.Equal("FTUE", Game.SceneName);
             GameObject lTutorialCamera = Find("Main Camera");
-            Game.Run(0.5f);
+            Game.Run(1f);
             Assert.True(lTutorialCamera, "the tutorial was loaded a second time");
+            Assert.Equal(0f, Find("Black").GetComponent<Image>().color.a);
 
-            SceneManager.LoadScene("MainMenu");
+            Do("click SkipButton");
+            Assert.True(Game.Run(2f, () => Find("MainMenu(Clone)") != null), "the main menu did not load");
             Game.Run(0.5f);
-            Assert.NotNull(Find("MainMenu(Clone)"));
             Do("click SettingsButton");
             Game.Run(0.1f);
             Assert.NotNull(Find("SettingsPopup(Clone)"));

@@ -1,4 +1,5 @@
-using System.IO;
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Com.BriroRex.Titan.FTUE;
 using Com.BriroRex.Titan.Host;
@@ -18,66 +19,81 @@ namespace Com.BriroRex.Titan.Tests
         private static FTUEPlayer Learner => Find("Player").GetComponent<FTUEPlayer>();
         private static FTUEPlayer Opponent => Find("Opponent").GetComponent<FTUEPlayer>();
         private static Card[] Cards(FTUEPlayer pPlayer) => pPlayer.GetComponentsInChildren<Card>();
-        private static GameObject Shown => Find("Dialogs").transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(d => d.activeSelf);
+        private static GameObject[] ShownAll => Find("Dialogs")?.transform.Cast<Transform>().Select(t => t.gameObject).Where(d => d.activeSelf).ToArray() ?? new GameObject[0];
+        private static GameObject Shown => ShownAll.FirstOrDefault();
 
-        /// <summary>Waits for the dialog pName, checks it types its text, and lets it time out.</summary>
-        private static void Read(string pName)
+        /// <summary>Runs frames as Game.Run does, checking on each that at most one dialog is on screen.</summary>
+        private static bool Run(float pSeconds, Func<bool> pUntil = null) => Game.Run(pSeconds, () =>
         {
-            Assert.True(Game.Run(60f, () => Shown?.name == pName), "no dialog " + pName);
+            Assert.True(ShownAll.Length <= 1, string.Join(", ", ShownAll.Select(d => d.name)) + " are on screen at once");
+            return pUntil != null && pUntil();
+        });
+
+        /// <summary>Waits for the dialog pName, checks it types its text, tries its task at once as a quick player
+        /// would (it is possible only once the hint closes), and lets it time out.</summary>
+        private static void Read(string pName, Action pTryAtOnce = null)
+        {
+            Assert.True(Run(60f, () => Shown?.name == pName), "no dialog " + pName);
             TMP_Text lText = Shown.GetComponentInChildren<TMP_Text>();
-            Game.Run(0.4f);
+            Run(0.4f);
             Assert.InRange(lText.maxVisibleCharacters, 0, lText.text.Length - 1);
-            Assert.True(Game.Run(3f, () => lText.maxVisibleCharacters >= lText.text.Length), "the text was not typed");
-            Assert.True(Game.Run(10f, () => Shown == null || Shown.name != pName), pName + " did not time out");
+            Assert.True(Run(3f, () => lText.maxVisibleCharacters >= lText.text.Length), "the text was not typed");
+            pTryAtOnce?.Invoke();
+            Assert.True(Run(10f, () => Shown == null || Shown.name != pName), pName + " did not time out");
         }
 
         [Fact]
         public void FollowingTheDialogsRunsTheTutorialToTheMainMenuWhichTheNextStartOpens()
         {
+            List<string> lExceptions = new List<string>();
+            Application.logMessageReceived += (pLine, pStack, pType) => { if (pType == LogType.Exception) lExceptions.Add(pLine); };
             string lData = World.Start();
             Game.Run(2.5f);
             Assert.Equal("FTUE", Game.SceneName);
 
             Read("Welcome");
-            Read("DragHint");
+            Read("DragHint", () => Drag(At(Cards(Learner)[0]), At(Learner.slots[0])));
             Assert.Single(Cards(Learner));
             Assert.NotNull(Find("CardPreview(Clone)"));
+            Run(1f);
             Card lAttack = Cards(Learner)[0];
             Drag(At(lAttack), At(Learner.slots[0]));
             int lGain = lAttack.cardInfo.power;
             Assert.Equal(4 + 2, lGain);
 
-            Read("RerollHint");
+            Read("RerollHint", () => Commands.Execute("click RerollButton"));
             Assert.Equal(10 + lGain, Learner.Money);
             Assert.Equal("16", Find("PlayerCoins").GetComponentInChildren<TMP_Text>().text);
             GameObject lHint = Find("Hand(Clone)");
             Assert.NotNull(lHint);
             Do("click RerollButton");
-            Game.Run(1f);
+            Run(1f);
             Assert.False(lHint, "the reroll hint is still shown");
             Assert.Equal(15, Learner.Money);
 
-            Read("StandHint");
+            Read("StandHint", () => Commands.Execute("click RerollStand(Clone)"));
             Do("click RerollStand(Clone)");
-            Game.Run(1f);
+            Run(1f);
             Assert.Equal(14, Learner.Money);
 
-            Read("ReadyHint");
+            Read("ReadyHint", () => Commands.Execute("click ReadyButton(Clone)"));
             Do("click ReadyButton(Clone)");
             Read("RoundHint");
             Read("PlaceHint");
             Assert.Equal(6, Find("Ground").transform.childCount);
+            Run(1f);
             Assert.Equal(2, Cards(Opponent).Length);
             Card[] lHand = Cards(Learner);
             Drag(At(lHand[0]), At(Learner.slots[0]));
             Drag(At(lHand[1]), At(Learner.slots[1]));
-            Game.Run(1f);
+            Run(1f);
             Assert.Equal(2, Opponent.slots.Count(s => s.cardOnSlot != null));
 
             Read("EndHint");
-            Assert.True(Game.Run(5f, () => Game.SceneName == "MainMenu"), "the main menu did not load");
+            Assert.True(Run(5f, () => Game.SceneName == "MainMenu"), "the main menu did not load");
             Game.Run(1f);
             Assert.NotNull(Find("MainMenu(Clone)"));
+            Assert.Empty(lExceptions);
             Game.Quit();
 
             World.Start(lData);

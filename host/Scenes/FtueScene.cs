@@ -15,8 +15,9 @@ using static Com.BriroRex.Titan.Host.Build;
 namespace Com.BriroRex.Titan.Host.Scenes
 {
     /// <summary>
-    /// The tutorial scene. Its steps are the dialogs' UnityEvents, part by part:
-    /// 0 a one-line level, one attack card, a scripted stand, the awaited slot with its preview, an
+    /// The tutorial scene. Its steps are the dialogs' UnityEvents, part by part; each part's task (placing, a
+    /// reroll, Ready) becomes possible when its last hint closes, as DialogManager expects:
+    /// 0 the screen fades in, a one-line level, one attack card, a scripted stand, the awaited slot with its preview, an
     /// opponent who places nothing, reflexion; the fight ends the part.
     /// 1 gambling with the defense card's reroll hint; rerolling it ends the part.
     /// 2 the stand reroll hint (random stands from now on); rerolling them ends the part.
@@ -85,28 +86,32 @@ namespace Com.BriroRex.Titan.Host.Scenes
             GameObject lParent = lManager.gameObject;
 
             GameObject lWelcome = Dialog(lParent, "Welcome", "Welcome to Titan! Win money with your cards, line by line.", true);
-            Awake(lWelcome, (pLevel, "GenerateLevel", null), (pPlayer, "InitHand", null), (pPlayer, "GenerateStands", null));
+            Awake(lWelcome, (pLevel, "StartFonduOut", null), (pLevel, "GenerateLevel", null), (pPlayer, "InitHand", null), (pPlayer, "GenerateStands", null));
             GameObject lDrag = Dialog(lParent, "DragHint", "Drag your attack card onto your slot: the stand there adds to its power.");
-            Awake(lDrag, (pPlayer, "SetAwatedAttackOnSlot", 0), (pPlayer, "SpawnPreview", null), (pAi, "SetPlaceNothing", null), (pLevel, "SetReflexionPhase", null));
+            Awake(lDrag, (pPlayer, "SetAwatedAttackOnSlot", 0), (pPlayer, "SpawnPreview", null), (pAi, "SetPlaceNothing", null));
+            Closed(lDrag, (pLevel, "SetReflexionPhase", null));
 
             GameObject lReroll = Dialog(lParent, "RerollHint", "Between rounds you gamble: tap the defense card's reroll button to change it.");
             Awake(lReroll, (pPlayer, "ChangeHand", null), (pLevel, "SetModeGambling", null), (pLevel, "CallDisableStandReroll", null),
-                (pPlayer, "DrawCards", null), (pPlayer, "GenerateStands", null), (pPlayer, "SetModeGambling", null), (pLevel, "CallActivateDefenseGambling", null));
+                (pPlayer, "DrawCards", null), (pPlayer, "GenerateStands", null), (pPlayer, "SetModeGambling", null));
+            Closed(lReroll, (pLevel, "CallActivateDefenseGambling", null));
 
             GameObject lStand = Dialog(lParent, "StandHint", "You can reroll your stands too: tap the reroll stand.");
-            Awake(lStand, (pStands, "SetNormalMode", null), (pLevel, "CallActivateStandReroll", null));
+            Awake(lStand, (pStands, "SetNormalMode", null));
+            Closed(lStand, (pLevel, "CallActivateStandReroll", null));
 
             GameObject lReady = Dialog(lParent, "ReadyHint", "When you are done, press Ready.");
-            Awake(lReady, (pLevel, "SpawnReadyButton", null));
+            Closed(lReady, (pLevel, "SpawnReadyButton", null));
 
             GameObject lRound = Dialog(lParent, "RoundHint", "A real round now: your opponent plays too.");
-            Awake(lRound, (pAi, "ChangeHand", null), (pAi, "SetPlacePerfectCounter", null), (pLevel, "SetReflexionPhase", null));
+            Awake(lRound, (pAi, "ChangeHand", null), (pAi, "SetPlacePerfectCounter", null));
             GameObject lPlace = Dialog(lParent, "PlaceHint", "Place both your cards on your slots.");
             Awake(lPlace, (pLevel, "GenerateLevel", null), (pPlayer, "GenerateStands", null));
+            Closed(lPlace, (pLevel, "SetReflexionPhase", null));
 
             GameObject lEnd = Dialog(lParent, "EndHint", "Well played! You are ready for real matches.");
             Awake(lEnd, (pLevel, "SaveTutoPassed", null));
-            Get<UnityEvent>(lEnd.GetComponent<Dialog>(), "_disableEvent").AddPersistentListener(pLevel, "EndFTUE");
+            Closed(lEnd, (pLevel, "EndFTUE", null));
 
             Set(lManager, "_dialogParts", new List<DialogWrapper>
             {
@@ -117,9 +122,15 @@ namespace Com.BriroRex.Titan.Host.Scenes
         private static DialogWrapper Part(params GameObject[] pDialogs) => new DialogWrapper { dialogs = new List<GameObject>(pDialogs) };
 
         /// <summary>What the dialog does when it first shows: calls on the scene's objects, with their argument if any.</summary>
-        private static void Awake(GameObject pDialog, params (Object pTarget, string pMethod, object pArgument)[] pCalls)
+        private static void Awake(GameObject pDialog, params (Object pTarget, string pMethod, object pArgument)[] pCalls) => Calls(pDialog, "_awakeEvent", pCalls);
+
+        /// <summary>What the dialog does when it closes (its tap or its timeout). A hint's task is made possible here, so
+        /// the part it ends can't start while the hint is still on screen.</summary>
+        private static void Closed(GameObject pDialog, params (Object pTarget, string pMethod, object pArgument)[] pCalls) => Calls(pDialog, "_disableEvent", pCalls);
+
+        private static void Calls(GameObject pDialog, string pEvent, (Object pTarget, string pMethod, object pArgument)[] pCalls)
         {
-            UnityEvent lEvent = Get<UnityEvent>(pDialog.GetComponent<Dialog>(), "_awakeEvent");
+            UnityEvent lEvent = Get<UnityEvent>(pDialog.GetComponent<Dialog>(), pEvent);
             foreach (var lCall in pCalls)
                 lEvent.AddPersistentListener(lCall.pTarget, lCall.pMethod, lCall.pArgument == null ? new object[0] : new[] { lCall.pArgument });
         }

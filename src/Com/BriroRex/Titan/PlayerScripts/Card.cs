@@ -452,7 +452,7 @@ namespace Com.BriroRex.Titan.PlayerScripts
             }
             ReloadType();
             
-            _player.slots[(int)cardInfo.gridPosition.x].CheckForGoldPowerUp();
+            (_player != null ? _player.slots : _ftuePlayer.slots)[(int)cardInfo.gridPosition.x].CheckForGoldPowerUp();
             
         }
 
@@ -573,7 +573,8 @@ namespace Com.BriroRex.Titan.PlayerScripts
         public void SpawnCoinsAndAddMoney(int pCoins)
         {
             SpawnCoins(pCoins);
-            _player.AddMoney(pCoins);
+            if (_player != null) _player.AddMoney(pCoins);
+            else _ftuePlayer.AddMoney(pCoins);
         }
 
         public void RerollStats()
