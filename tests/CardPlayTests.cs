@@ -166,10 +166,12 @@ namespace Com.BriroRex.Titan.Tests
             using SecondProgram lClient = HostAndJoin("until GamblingScreen 60", "wait 30", "until GamblingScreen 200", "wait 2", "show", "quit");
             Assert.True(Game.Run(300f, () => Find("GamblingScreen") != null));
             UntilReflexion();
-            Slot[] lPlain = Me.slots.Where(s => s.standInfo.bonusType != BonusType.Gold).ToArray();
+            // A gold stand pays and a swap turns the card into a defense, the same on both programs; the
+            // other stands only change the power, read when the action starts. No stand repeats, so one
+            // of the three slots is always plain.
+            Slot lPlain = Me.slots.First(s => s.standInfo.bonusType != BonusType.Gold && s.standInfo.bonusType != BonusType.Swap);
             Card lAttack = Of(ActionCardType.Attack);
-            Drag(At(lAttack), At(lPlain[0]));
-            Drag(At(Of(ActionCardType.Defense)), At(lPlain[1]));
+            Drag(At(lAttack), At(lPlain));
             int lPower = 0;
             NetLevelManager.OnActionPhaseStart += () => lPower = lAttack.cardInfo.power;
 

@@ -20,7 +20,8 @@ namespace Com.BriroRex.Titan.Tests
         [Fact]
         public void TwoProgramsPlaySixRoundsToTheEndScreenAndQuitToTheMenu()
         {
-            using SecondProgram lClient = HostAndJoin("until EndScreen 900", "wait 4", "show", "click QuitButton", "wait 1", "show", "quit");
+            using SecondProgram lClient = HostAndJoin("until EndScreen 900", "wait 4", "show", "click QuitButton", "wait 1", "show",
+                "wait 60", "click PlayButton", "until EndScreen 900", "quit");
 
             Assert.True(Game.Run(300f, () => Find("GamblingScreen") != null));
             Assert.Equal(6, Find("Ground").transform.childCount);
@@ -47,10 +48,15 @@ namespace Com.BriroRex.Titan.Tests
             Game.Run(1f);
             Assert.NotNull(Find("MainMenu(Clone)"));
             Assert.False(NetworkManager.Singleton.IsListening);
+            Assert.Null(Find("NetLevelManager"));
+
+            // A second Play starts a new match that both programs play to the end.
+            Do("click PlayButton");
+            Assert.True(Game.Run(900f, () => Find("EndScreen(Clone)") != null), "the second match did not end");
 
             string lOutput = lClient.Output();
             Assert.Contains("Joined the lobby", lOutput);
-            Assert.Contains("found EndScreen", lOutput);
+            Assert.Equal(2, lOutput.Split("found EndScreen").Length - 1);
             Assert.Contains("MainMenu(Clone)", lOutput.Substring(lOutput.LastIndexOf("scene Game")));
         }
 

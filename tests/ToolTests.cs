@@ -212,7 +212,7 @@ namespace Com.BriroRex.Titan.Tests
             Make<AnalyticsManager>(("environment", Environment.development));
             Game.Run(Game.FRAME);
 
-            Assert.Equal("development", UnityServices.EnvironmentName);
+            Assert.Equal("production", UnityServices.EnvironmentName);
             Assert.Same(lFirst, AnalyticsManager.Instance);
             Assert.Contains("Try to create another AnalyticsManager instance", lLogs);
         }

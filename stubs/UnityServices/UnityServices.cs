@@ -1,5 +1,6 @@
-// Stand-in for Unity Services (Core, Environments, Authentication): initialisation records the
-// options' environment name and sets the state to Initialized; nothing is reached over a network.
+// Stand-in for Unity Services (Core, Environments, Authentication): the first initialisation records
+// the options' environment name and sets the state to Initialized; later ones change nothing, as the
+// services keep their first options. Nothing is reached over a network.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -22,6 +23,7 @@ namespace Unity.Services.Core
 
         public static Task InitializeAsync(InitializationOptions options)
         {
+            if (State != ServicesInitializationState.Uninitialized) return Task.CompletedTask;
             State = ServicesInitializationState.Initializing;
             EnvironmentName = options.Values.TryGetValue("environment-name", out object lName) ? (string)lName : "production";
             State = ServicesInitializationState.Initialized;

@@ -85,6 +85,7 @@ namespace Com.BriroRex.Titan.LevelManager
             Debug.Log("NetLevelManager Awake");
             Player.OnSpawn += OnPlayerReady;
             ReadyButton.OnReadyButtonPressed += ForceEndTimedPhase;
+            EndScreen.OnQuitMatch += OnGameQuit;
 
             base.Awake(); // Call the super function to make the state machine work
 
@@ -429,6 +430,7 @@ namespace Com.BriroRex.Titan.LevelManager
             Player.OnValidateCardsOnField -= PutCardsOnSlots;
             Player.OnSpawn -= OnPlayerReady;
             ReadyButton.OnReadyButtonPressed -= ForceEndTimedPhase;
+            EndScreen.OnQuitMatch -= OnGameQuit;
 
             InitHand = null;
             RotateSlots = null;
