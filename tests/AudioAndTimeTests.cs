@@ -20,13 +20,6 @@ namespace Com.BriroRex.Titan.Tests
             Game.Run(Game.FRAME);
         }
 
-        private static List<string> Logs()
-        {
-            List<string> lLogs = new List<string>();
-            Application.logMessageReceived += (pLine, pStack, pType) => lLogs.Add(pLine);
-            return lLogs;
-        }
-
         #region J13 audio
 
         [Fact]
@@ -52,7 +45,7 @@ namespace Com.BriroRex.Titan.Tests
         public void AFullPoolDropsTheSoundAndANullClipIsRefused()
         {
             Boot();
-            List<string> lLogs = Logs();
+            List<string> lLogs = World.Logs();
             AudioClip[] lClips = { Sfx.TakeCard, Sfx.PutCard, Sfx.TakeDamage, Sfx.InflictDamage, Sfx.SplashCoins };
             foreach (AudioClip lClip in lClips) Audio.PlaySfx(lClip, 1f, 1f, 0f, true);
 

@@ -207,8 +207,7 @@ namespace Com.BriroRex.Titan.Tests
             AnalyticsManager lFirst = AnalyticsManager.Instance;
             Assert.True(lFirst);
 
-            List<string> lLogs = new List<string>();
-            Application.logMessageReceived += (pLine, pStack, pType) => lLogs.Add(pLine);
+            List<string> lLogs = World.Logs();
             Make<AnalyticsManager>(("environment", Environment.development));
             Game.Run(Game.FRAME);
 

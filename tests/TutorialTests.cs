@@ -45,8 +45,7 @@ namespace Com.BriroRex.Titan.Tests
         [Fact]
         public void FollowingTheDialogsRunsTheTutorialToTheMainMenuWhichTheNextStartOpens()
         {
-            List<string> lExceptions = new List<string>();
-            Application.logMessageReceived += (pLine, pStack, pType) => { if (pType == LogType.Exception) lExceptions.Add(pLine); };
+            List<string> lLogs = Logs();
             string lData = World.Start();
             Game.Run(2.5f);
             Assert.Equal("FTUE", Game.SceneName);
@@ -93,7 +92,7 @@ namespace Com.BriroRex.Titan.Tests
             Assert.True(Run(5f, () => Game.SceneName == "MainMenu"), "the main menu did not load");
             Game.Run(1f);
             Assert.NotNull(Find("MainMenu(Clone)"));
-            Assert.Empty(lExceptions);
+            Assert.DoesNotContain(lLogs, l => l.StartsWith("Exception: "));
             Game.Quit();
 
             World.Start(lData);

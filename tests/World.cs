@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -53,5 +54,13 @@ namespace Com.BriroRex.Titan.Tests
         }
 
         public static GameObject Find(string pName) => Commands.Find(pName);
+
+        /// <summary>Every log line from now on, as the program prints it.</summary>
+        public static List<string> Logs()
+        {
+            List<string> lLogs = new List<string>();
+            Application.logMessageReceived += (pLine, pStack, pType) => lLogs.Add(pLine);
+            return lLogs;
+        }
     }
 }
