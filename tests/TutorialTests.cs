@@ -45,8 +45,8 @@ namespace Com.BriroRex.Titan.Tests
         [Fact]
         public void FollowingTheDialogsRunsTheTutorialToTheMainMenuWhichTheNextStartOpens()
         {
-            List<string> lLogs = Logs();
             string lData = World.Start();
+            List<string> lLogs = Logs();
             Game.Run(2.5f);
             Assert.Equal("FTUE", Game.SceneName);
 
