@@ -200,7 +200,8 @@ public class AudioManager : MonoBehaviour
         for (int i = 0; i < _maxSimultaniousMusic; i++)
         {
 
-            // Matches on the last assigned clip, so idle sources that once held it are faded too.
+            // Matches on the last assigned clip; idle sources that once held it are left alone
+            // (FadeOut skips them).
             if (_musicAudioSource[i].clip == pClip)
             {
                 StartCoroutine(FadeOut(_musicAudioSource[i], pFadeTime));
@@ -252,7 +253,7 @@ public class AudioManager : MonoBehaviour
     
 
     /// <summary>
-    /// Starts a fade on every source; silent ones stop at once since their volume is already zero.
+    /// Starts a fade on every playing source; idle ones are left alone.
     /// </summary>
     public void FadeOutAllMusic(float pFadeTime)
     {
@@ -413,6 +414,9 @@ public class AudioManager : MonoBehaviour
     //Couroutines
     IEnumerator FadeOut(AudioSource audioSource, float pFadeTime = 1f)
     {
+        // An idle source is not faded, so a sound played on it later is not faded and stopped.
+        if (!audioSource.isPlaying) yield break;
+
         // Step scales with the start volume, so any level reaches zero in about pFadeTime seconds,
         // e.g. 0.8 over 2 s drops 0.4 per second.
         float startVolume = audioSource.volume;

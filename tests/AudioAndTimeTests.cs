@@ -70,6 +70,14 @@ namespace Com.BriroRex.Titan.Tests
             Assert.True(lMusic.isPlaying);
             Game.Run(0.6f);
             Assert.False(lMusic.isPlaying);
+
+            // Idle sources are not faded: a sound played on one during a fade of every sound plays on.
+            Audio.PlaySfx(Sfx.ClicButton);
+            Game.Run(0.6f);
+            Audio.FadeOutAllSfx(1f);
+            Audio.PlaySfx(Sfx.Spin, 1f, 1f, 0f);
+            Game.Run(0.3f);
+            Assert.Equal(1f, Sources(Sfx.Spin).Single().volume);
         }
 
         [Fact]

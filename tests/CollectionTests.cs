@@ -28,6 +28,17 @@ namespace Com.BriroRex.Titan.Tests
             Game.Run(1.2f);
             Assert.Equal(1f - 1600f / 2400f, Find("Scrollbar").GetComponent<Scrollbar>().value, 2);
             Assert.Equal("500 Credits", Find("SmallCreditsOffer").GetComponentsInChildren<Text>()[0].text);
+
+            // The menu's shop is destroyed when another screen opens; the next menu's tabs reach only its own shop.
+            Do("click CollectionButton");
+            Game.Run(0.5f);
+            Do("click NextButton");
+            Game.Run(0.5f);
+            System.Collections.Generic.List<string> lLogs = Logs();
+            Do("click StandsTab");
+            Game.Run(1.2f);
+            Assert.Empty(lLogs);
+            Assert.Equal(1f - 1600f / 2400f, Find("Scrollbar").GetComponent<Scrollbar>().value, 2);
         }
 
         [Fact]

@@ -88,7 +88,7 @@ namespace Com.BriroRex.Titan.UI
 
         public void SetMoney(int pAmount)
         {
-            _moneyToSet = money = pAmount;
+            _moneyToSet = money = prevMoneyToSet = pAmount;
             _textMeshPro.text = money.ToString();
         }
 

@@ -26,7 +26,7 @@ namespace Com.BriroRex.Titan.UI.Popups
         private void OnDestroy()
         {
             _CloseButton.onClick.RemoveAllListeners();
-            Close();
+            UIManager.CurrentPopups.Remove(gameObject);
         }
     }
 }

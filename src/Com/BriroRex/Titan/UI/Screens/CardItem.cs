@@ -1,6 +1,8 @@
 using System;
 using Com.BriroRex.Titan.PlayerScripts;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 using UnityEngine;
 
 namespace Com.BriroRex.Titan.UI.Screens

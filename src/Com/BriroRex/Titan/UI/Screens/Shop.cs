@@ -2,7 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 using UnityEngine;
 using UnityEngine.UI;
 using Com.BriroRex.Titan.Utils.Ease;
@@ -43,6 +45,8 @@ namespace Com.BriroRex.Titan.UI.Screens
         {
             // Access SO representations of the shop
             _SectionsSO = new List<ShopSectionItem>();
+#if UNITY_EDITOR
+            // The section files are project assets, read only in the editor.
             string[] lFiles = Directory.GetFiles("Assets/_TitanF2P/Data/Shop", "*.asset", SearchOption.TopDirectoryOnly);
 
             for (int i = 0; i < lFiles.Length; i++)
@@ -51,6 +55,7 @@ namespace Com.BriroRex.Titan.UI.Screens
                 lCurPath = lCurPath.Replace(@"\", "/");
                 _SectionsSO.Add(AssetDatabase.LoadAssetAtPath<ShopSectionItem>(lCurPath));
             }
+#endif
 
             // Loop to set shop layout
             for (int i = 0; i < _SectionsSO.Count; i++)
@@ -94,6 +99,7 @@ namespace Com.BriroRex.Titan.UI.Screens
         void OnDestroy()
         {
             MoneyDisplay.OnBuyClicked.RemoveListener(DoSwitch);
+            ShopTab.OnClick.RemoveListener(GoToTab);
         }
     }
 }
