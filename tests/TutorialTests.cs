@@ -42,14 +42,9 @@ namespace Com.BriroRex.Titan.Tests
             Assert.True(Run(10f, () => Shown == null || Shown.name != pName), pName + " did not time out");
         }
 
-        [Fact]
-        public void FollowingTheDialogsRunsTheTutorialToTheMainMenuWhichTheNextStartOpens()
+        /// <summary>Follows the tutorial from its first dialog to the second round's placing hint.</summary>
+        private static void ToTheSecondRound()
         {
-            string lData = World.Start();
-            List<string> lLogs = Logs();
-            Game.Run(2.5f);
-            Assert.Equal("FTUE", Game.SceneName);
-
             Read("Welcome");
             Read("DragHint", () => Drag(At(Cards(Learner)[0]), At(Learner.slots[0])));
             Assert.Single(Cards(Learner));
@@ -79,12 +74,26 @@ namespace Com.BriroRex.Titan.Tests
             Do("click ReadyButton(Clone)");
             Read("RoundHint");
             Read("PlaceHint");
+        }
+
+        [Fact]
+        public void FollowingTheDialogsRunsTheTutorialToTheMainMenuWhichTheNextStartOpens()
+        {
+            string lData = World.Start();
+            List<string> lLogs = Logs();
+            Game.Run(2.5f);
+            Assert.Equal("FTUE", Game.SceneName);
+
+            ToTheSecondRound();
             Assert.Equal(6, Find("Ground").transform.childCount);
             Run(1f);
             Assert.Equal(2, Cards(Opponent).Length);
             Card[] lHand = Cards(Learner);
-            Drag(At(lHand[0]), At(Learner.slots[0]));
+            // A card placed, then lifted off its slot onto another, keeps its place in the hand.
             Drag(At(lHand[1]), At(Learner.slots[1]));
+            Drag(At(lHand[1]), At(Learner.slots[2]));
+            Assert.Equal((lHand[1].cardInfo.actionCardType, true), (Learner.cardsInHandInfo[1].actionCardType, Learner.cardsInHandInfo[1].used));
+            Drag(At(lHand[0]), At(Learner.slots[0]));
             Run(1f);
             Assert.Equal(2, Opponent.slots.Count(s => s.cardOnSlot != null));
 
@@ -110,6 +119,39 @@ namespace Com.BriroRex.Titan.Tests
             Do("click SkipButton");
             Assert.True(Game.Run(5f, () => Game.SceneName == "MainMenu"), "the main menu did not load");
             Assert.True(SaveManager.Instance.saveData.passedTuto);
+        }
+
+        [Fact]
+        public void ATaskDoneWhileAPartsSecondDialogIsShownClosesItAndTheNextPartStartsAtItsFirst()
+        {
+            World.Start();
+            Game.Run(2.5f);
+            Read("Welcome");
+            Assert.Equal("DragHint", Shown.name);
+
+            FTUELevelManager.StartNextDialogPart();
+            Run(0.1f);
+            Assert.Equal("RerollHint", Shown.name);
+        }
+
+        [Fact]
+        public void OnALevelOfTwoCellsASideEachCardMeetsTheCardAtTheSamePlaceOnTheOtherSide()
+        {
+            World.Start();
+            Game.Run(2.5f);
+            Build.Get<List<Vector2>>(Find("FTUELevelManager").GetComponent<FTUELevelManager>(), "_terrainDispositions")[1] = new Vector2(1, 2);
+            ToTheSecondRound();
+            Run(1f);
+            Card[] lHand = Cards(Learner);
+            Drag(At(lHand[0]), At(Learner.slots[0]));
+            Drag(At(lHand[1]), At(Learner.slots[1]));
+            Run(1f);
+            // The opponent's counter: its defense faces the attack, its attack the defense.
+            Card lCounter = Cards(Opponent).Single(c => c.cardInfo.actionCardType == ActionCardType.Defense);
+            int lMoney = Opponent.Money;
+
+            Assert.True(Run(30f, () => Shown?.name == "EndHint"), "the fight did not end");
+            Assert.Equal(lMoney + lCounter.cardInfo.power, Opponent.Money);
         }
     }
 }

@@ -94,6 +94,8 @@ namespace Com.BriroRex.Titan.FTUE
             _characterInitialPos = _character.position;
             _bubbleInitialPos = _bubble.position;
 
+            // Without typing the text shows whole at once, so a click can go on at once.
+            _finished = !(_doAnim && _doAnimText);
             if (_doAnim)
             {
                 // _animCounter adds up the durations, so the bubble starts after the character and
@@ -109,7 +111,7 @@ namespace Com.BriroRex.Titan.FTUE
                 }
                 if ( _doAnimBubble)
                 {
-                    _bubble.position = _bubble.position + _startCharacterPos;
+                    _bubble.position = _bubble.position + _startBubblePos;
                     _bubbleImage.color = new Color(_bubbleImage.color.r, _bubbleImage.color.g, _bubbleImage.color.b, 0f);
                     _bubble.DOMove(_bubbleInitialPos, _bubbleInDuration).SetDelay(_animCounter).SetEase(_bubbleEase);
                     _bubbleImage.DOFade(1f, _bubbleInDuration).SetDelay(_animCounter).SetEase(_bubbleEase);

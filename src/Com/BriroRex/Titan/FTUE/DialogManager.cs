@@ -58,8 +58,9 @@ namespace Com.BriroRex.Titan.FTUE
             {
                 return;
             }
-            // The new part starts at the current _dialogCounter, which NextDialog resets to 0 only
-            // after a part's last dialog.
+            // A dialog of the old part still shown closes, and the new part starts at its first.
+            _dialogs[_dialogCounter].SetActive(false);
+            _dialogCounter = 0;
             _dialogs = _dialogParts[++_dialogPartCounter].dialogs;
             StartDialog();
             

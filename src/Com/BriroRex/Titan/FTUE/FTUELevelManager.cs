@@ -257,7 +257,9 @@ namespace Com.BriroRex.Titan.FTUE
 
             for (int i = 0; i < _slots.GetLength(0); i++)
             {
-                yield return StartCoroutine(LevelManager.CardInteraction.ResolveFightFTUE(_slots[i, 0], _slots[i, 1], _animationDuration));
+                // Each cell of player one's side meets the cell at the same place on player two's side.
+                for (int j = 0; j < _numberOfCells; j++)
+                    yield return StartCoroutine(LevelManager.CardInteraction.ResolveFightFTUE(_slots[i, j], _slots[i, j + _numberOfCells], _animationDuration));
             }
 
             yield return new WaitForSecondsRealtime(_postFightDelay);

@@ -132,7 +132,7 @@ namespace Com.BriroRex.Titan.FTUE
         public void RemoveMoney(int pMoney)
         {
             Money -= pMoney;
-            m_coinHud.UpdateMoney(pMoney);
+            m_coinHud.UpdateMoney(-pMoney);
         }
 
         public void ChangeHand()
@@ -454,7 +454,9 @@ namespace Com.BriroRex.Titan.FTUE
             m_selectedCard.cardInfo.used = false;
             cardsInHandInfo[m_cardsInHand.IndexOf(m_selectedCard)].used = false;
             cardsInHandInfo[m_cardsInHand.IndexOf(m_selectedCard)].gridPosition = Vector2.zero;
-            cardsOnFieldInfo[m_cardsInHand.IndexOf(m_selectedCard)] = new ActionCardInfo();
+            // Frees the field entry that AddCardOnFieldInfo filled for this card, if any.
+            int lFieldIndex = Array.FindIndex(cardsOnFieldInfo, pInfo => pInfo.used && pInfo.gridPosition == m_selectedSlot.GridPosition);
+            if (lFieldIndex >= 0) cardsOnFieldInfo[lFieldIndex] = new ActionCardInfo { actionCardType = ActionCardType.None };
             m_selectedSlot.cardOnSlot = null;
         }
 

@@ -315,8 +315,12 @@ namespace Com.BriroRex.Titan.LevelManager
             yield return new WaitForSecondsRealtime(2f);
             for (int i = 0; i < _slots.GetLength(0); i++)
             {
-                yield return StartCoroutine(CardInteraction.ResolveFight(_slots[i, 0], _slots[i, 1], _cardAnimationsDuration));
-                yield return new WaitForSecondsRealtime(1f); 
+                // Each cell of player one's side meets the cell at the same place on player two's side.
+                for (int j = 0; j < _numberOfCells; j++)
+                {
+                    yield return StartCoroutine(CardInteraction.ResolveFight(_slots[i, j], _slots[i, j + _numberOfCells], _cardAnimationsDuration));
+                    yield return new WaitForSecondsRealtime(1f); 
+                }
             }
 
             if (_roundCounter >= _maxRoundNumber)

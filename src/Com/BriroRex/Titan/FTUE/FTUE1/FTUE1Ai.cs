@@ -217,9 +217,8 @@ namespace Com.BriroRex.Titan.FTUE.FTUE1
 
         private int GetWorstPlaceDef()
         {
-            // When no slot qualifies, the result is _ftuePlayer.slots.Count, one past the last
-            // index.
-            int rValue = _ftuePlayer.slots.Count;
+            // Falls back to 0 when no slot qualifies, as GetWorstPlaceAtk does.
+            int rValue = 0;
 
             for (int index = _ftuePlayer.slots.Count - 1; index >= 0; index--)
             {
