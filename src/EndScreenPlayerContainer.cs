@@ -38,7 +38,8 @@ public class EndScreenPlayerContainer : MonoBehaviour
         while(_counter != pScore)
         {
             lCounter += Time.deltaTime;
-            if(lCounter >= _counterDelayPerUnit)
+            // Several units in one frame when the delay is shorter than a frame.
+            while(lCounter >= _counterDelayPerUnit && _counter != pScore)
             {
                 lCounter -= _counterDelayPerUnit;
                 _counter ++;

@@ -7,12 +7,12 @@ public class TimeManager : StateMachine
     public static TimeManager instance;
 
     /// <summary>
-    /// Ramps the time scale from 0.1 back to 1 over pDuration real seconds, after an optional
-    /// real-time delay.
+    /// Ramps the time scale from pTimeScale back to 1 over pDuration real seconds, after an
+    /// optional real-time delay.
     /// </summary>
     public void SetModeSlowMo(float pTimeScale, float pDuration, float pDelay = 0f)
     {
-        _startTimeScale = Time.timeScale;
+        _startTimeScale = pTimeScale;
         _duration = pDuration;
         _timer = 0;
         if (pDelay > 0f)
@@ -53,7 +53,7 @@ public class TimeManager : StateMachine
         _timer += Time.unscaledDeltaTime;
         if (_doDelay == false)
         {
-            Time.timeScale = Mathf.Lerp(0.1f, 1f, EasingTools.EaseInQuint(_timer / _duration));
+            Time.timeScale = Mathf.Lerp(_startTimeScale, 1f, EasingTools.EaseInQuint(_timer / _duration));
             // Keeps physics steps per real second constant, e.g. scale 0.1 gives a 0.002 step.
             Time.fixedDeltaTime = Time.timeScale * 0.02f;
             if (_timer >= _duration)

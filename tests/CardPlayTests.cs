@@ -156,6 +156,19 @@ namespace Com.BriroRex.Titan.Tests
             Assert.Equal((lDefensePower + 2).ToString(), Power(lDefense));
         }
 
+        [Fact]
+        public void ACardStillHeldOverAFreeSlotWhenReflexionEndsIsPlacedAndSentToTheOpponent()
+        {
+            using SecondProgram lClient = AtFirstGambling();
+            UntilReflexion();
+            Card lAttack = Of(ActionCardType.Attack);
+            Drag(At(lAttack), At(Me.slots[1]), true);
+
+            Assert.True(Game.Run(300f, () => Me.slots[1].cardOnSlot == lAttack), "the held card was not placed");
+            ActionCardInfo lSent = Me.cardsOnFieldInfo[System.Array.IndexOf(Hand(Me), lAttack)];
+            Assert.Equal((lAttack.cardInfo.actionCardType, true, Me.slots[1].GridPosition), (lSent.actionCardType, lSent.used, lSent.gridPosition));
+        }
+
         #endregion
 
         #region J10 fights

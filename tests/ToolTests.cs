@@ -53,7 +53,7 @@ namespace Com.BriroRex.Titan.Tests
             Assert.Contains(";\"isKinematic\":True;", lRecord);
             Assert.Contains(";\"isColliderActive\":True;", lRecord);
             Assert.EndsWith(";\"MaterialSurfaceType\":0", lRecord);
-            Assert.Equal(37, lRecord.Split(';').Length);
+            Assert.Equal(38, lRecord.Split(';').Length);
         }
 
         [Fact]
@@ -68,6 +68,13 @@ namespace Com.BriroRex.Titan.Tests
             Assert.False(lStatus.GetComponent<Collider>().enabled);
             Assert.Equal(new Color(1f, 0.25f, 0f, 1f), lStatus.GetComponent<Renderer>().material.color);
             Assert.Equal(0.25f, lStatus.GetComponent<Collider>().material.bounciness);
+
+            // A record gives back the rotation it was taken with.
+            lStatus.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            string lRecord = lStatus.GetStatus();
+            lStatus.transform.rotation = Quaternion.identity;
+            lStatus.SetStatus(lRecord);
+            Assert.Equal(Quaternion.Euler(0f, 90f, 0f), lStatus.transform.rotation);
         }
 
         [Fact]

@@ -42,11 +42,11 @@ namespace Com.BriroRex.Titan
             float PosY = trans.position.y;
             float PosZ = trans.position.z;
 
-            // These are the quaternion's x, y and z components, not Euler angles; w is not
-            // recorded.
+            // These are the quaternion's x, y, z and w components, not Euler angles.
             float RotX = trans.rotation.x;
             float RotY = trans.rotation.y;
             float RotZ = trans.rotation.z;
+            float RotW = trans.rotation.w;
 
             float ScaleX = trans.localScale.x;
             float ScaleY = trans.localScale.y;
@@ -99,6 +99,7 @@ namespace Com.BriroRex.Titan
             "\"RotX\"" + ":" + RotX + ";" +
             "\"RotY\"" + ":" + RotY + ";" +
             "\"RotZ\"" + ":" + RotZ + ";" +
+            "\"RotW\"" + ":" + RotW + ";" +
             "\"ScaleX\"" + ":" + ScaleX + ";" +
             "\"ScaleY\"" + ":" + ScaleY + ";" +
             "\"ScaleZ\"" + ":" + ScaleZ + ";" +
@@ -154,6 +155,7 @@ namespace Com.BriroRex.Titan
             float RotX = trans.rotation.x;
             float RotY = trans.rotation.y;
             float RotZ = trans.rotation.z;
+            float RotW = trans.rotation.w;
 
             float ScaleX = trans.localScale.x;
             float ScaleY = trans.localScale.y;
@@ -228,6 +230,9 @@ namespace Com.BriroRex.Titan
                         break;
                     case "\"RotZ\"":
                         RotZ = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        break;
+                    case "\"RotW\"":
+                        RotW = float.Parse(truc[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"ScaleX\"":
                         ScaleX = float.Parse(truc[1], CultureInfo.InvariantCulture);
@@ -323,7 +328,7 @@ namespace Com.BriroRex.Titan
             GetComponent<Collider>().material.bounciness = bounciness;
             GetComponent<Collider>().material.dynamicFriction = friction;
             trans.position = new Vector3(PosX, PosY, PosZ);
-            trans.rotation = new Quaternion(RotX, RotY, RotZ, 0f);
+            trans.rotation = new Quaternion(RotX, RotY, RotZ, RotW);
             trans.localScale = new Vector3(ScaleX, ScaleY, ScaleZ);
             mat = new Color(ColorR, ColorG, ColorB, ColorA);
             GetComponent<Renderer>().material.color = mat;

@@ -237,6 +237,7 @@ namespace Com.BriroRex.Titan.LevelManager
                 lLoosingCard.transform.DORotate(lLoosingCard.transform.rotation.eulerAngles + Vector3.up * 400, lResolutionDuration, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
 
                 lRandomPos = new Vector3(Random.value * _cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * _cardRandomOffsetAfterHit);
+                lRandomPos.y = 0;
                 lWinningCard.transform.DOMove(lWinningCardPos + lRandomPos, lResolutionDuration).SetEase(Ease.InExpo);
                 lWinningCard.transform.DORotate(lWinningCard.transform.rotation.eulerAngles + Vector3.up * 400, lResolutionDuration, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
 
@@ -692,6 +693,7 @@ namespace Com.BriroRex.Titan.LevelManager
                 lLoosingCard.transform.DORotate(lLoosingCard.transform.rotation.eulerAngles + Vector3.up * 400, lResolutionDuration, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
 
                 lRandomPos = new Vector3(Random.value * _cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * _cardRandomOffsetAfterHit);
+                lRandomPos.y = 0;
                 lWinningCard.transform.DOMove(lWinningCardPos + lRandomPos, lResolutionDuration).SetEase(Ease.InExpo);
                 lWinningCard.transform.DORotate(lWinningCard.transform.rotation.eulerAngles + Vector3.up * 400, lResolutionDuration, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
 

@@ -426,10 +426,8 @@ namespace Com.BriroRex.Titan.LevelManager
             base.OnDestroy();
             Debug.Log("NetLevelManager OnDestroy");
 
-            if (IsServer)
-            {
-                Player.OnPlayerReady -= OnPlayerReady;
-            }
+            // Unsubscribed whatever IsServer reads now: a session shut down first reads false.
+            Player.OnPlayerReady -= OnPlayerReady;
 
             Player.OnValidateCardsOnField -= PutCardsOnSlots;
             Player.OnSpawn -= OnPlayerReady;

@@ -91,7 +91,7 @@ namespace Com.BriroRex.Titan.LevelManager
                 _sprites.Add(sprite);
             }
 
-            foreach (Sprite sprite in _typeMultiplicationSprites)
+            foreach (Sprite sprite in _typeAdditionSprites)
             {
                 _sprites.Add(sprite);
             }

@@ -355,16 +355,6 @@ namespace Com.BriroRex.Titan.PlayerScripts
 
 		private void PrepareActionPhase()
 		{
-			for (int i = 0; i < slots.Count; i++)
-			{
-				Card card = slots[i].cardOnSlot;
-				if (card != null)
-				{
-					cardsInHandInfo[_cardsInHand.IndexOf(card)] = card.cardInfo;
-					cardsOnFieldInfo[_cardsInHand.IndexOf(card)] = card.cardInfo;
-				}
-			}
-
 			SetModeWait();
 
 			Debug.Log("Setting up Action Phase");
@@ -380,6 +370,17 @@ namespace Com.BriroRex.Titan.PlayerScripts
 
 			_selectedCard = null;
 			_selectedSlot = null;
+
+			// Gathered once a card still dragged over a free slot is placed, so it is sent too.
+			for (int i = 0; i < slots.Count; i++)
+			{
+				Card card = slots[i].cardOnSlot;
+				if (card != null)
+				{
+					cardsInHandInfo[_cardsInHand.IndexOf(card)] = card.cardInfo;
+					cardsOnFieldInfo[_cardsInHand.IndexOf(card)] = card.cardInfo;
+				}
+			}
 
 			if (IsOwner)
 			{
