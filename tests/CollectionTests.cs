@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Com.BriroRex.Titan.Host;
 using Com.BriroRex.Titan.Host.Scenes;
@@ -34,7 +35,7 @@ namespace Com.BriroRex.Titan.Tests
             Game.Run(0.5f);
             Do("click NextButton");
             Game.Run(0.5f);
-            System.Collections.Generic.List<string> lLogs = Logs();
+            List<string> lLogs = Logs();
             Do("click StandsTab");
             Game.Run(1.2f);
             Assert.Empty(lLogs);
