@@ -39,7 +39,7 @@ namespace Com.BriroRex.Titan.UI.Screens
 
         private void OnDestroy()
         {
-            onClick.RemoveAllListeners();
+            GetComponent<Button>().onClick.RemoveAllListeners();
         }
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Com.BriroRex.Titan.UI.Screens
 {
-    [CreateAssetMenu(fileName = "NewShopSection", menuName = "Titan/ShopItem", order = 1)]
+    [CreateAssetMenu(fileName = "NewShopSection", menuName = "Titan/ShopMoneyItem", order = 1)]
     public class ShopMoneyItem : ShopItem
     {
 #if UNITY_EDITOR

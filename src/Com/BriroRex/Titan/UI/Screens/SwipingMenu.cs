@@ -130,7 +130,8 @@ namespace Com.BriroRex.Titan.UI.Screens
             Vector2 lScreenNewPos = _CurrentMenu.transform.localPosition;
             float lMult = 1;
 
-            if (_LeftMenu == null || _RightMenu == null)
+            // Resisted only when dragging toward a side that has no menu.
+            if ((pData.position.x > _StartDragPosition.x && _LeftMenu == null) || (pData.position.x < _StartDragPosition.x && _RightMenu == null))
                 lMult = 1f - Mathf.Abs(pData.position.x - _StartDragPosition.x)/(_ReferenceResolution.x * 2f);
             
             lScreenNewPos.x = _ScreenStartDragPosition.x + (pData.position.x - _StartDragPosition.x) * lMult;
@@ -165,6 +166,7 @@ namespace Com.BriroRex.Titan.UI.Screens
 
         private void ResetPositions()
         {
+            StopAllCoroutines();
             StartCoroutine(SmoothReset());
         }
 
