@@ -49,8 +49,8 @@ namespace Com.BriroRex.PlayerScripts
             // Screen point (width, height) is the top-right corner, and its world x sets the
             // pull-back distance. Example: x of 12 with _camSizeDivisor 4 moves the camera 3 units
             // along -Z. The divisor must not be zero.
-            Vector3 bottomleftCornerWorldPosition = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width , Screen.height , Camera.main.transform.position.z));
-            transform.DOMove(transform.position + (Vector3.back * bottomleftCornerWorldPosition.x / _camSizeDivisor), _moveInDuration).SetEase(_moveInEase);
+            Vector3 topRightCornerWorldPosition = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width , Screen.height , Camera.main.transform.position.z));
+            transform.DOMove(transform.position + (Vector3.back * topRightCornerWorldPosition.x / _camSizeDivisor), _moveInDuration).SetEase(_moveInEase);
             // Example: size 5 with _camDezoomBonus 2 tweens to 7.
             Camera.main.DOOrthoSize(startSize + _camDezoomBonus, _moveInDuration);
         }

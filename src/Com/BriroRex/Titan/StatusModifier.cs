@@ -200,125 +200,125 @@ namespace Com.BriroRex.Titan
             // applied until the loop finishes, so the object is then left as it was.
             foreach (var member in json.Split(';'))
             {
-                string[] truc = member.Split(':');
+                string[] keyValue = member.Split(':');
                 // If a key appears twice, the last occurrence wins.
-                switch (truc[0])
+                switch (keyValue[0])
                 {
                     case "\"mass\"":
-                        mass = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        mass = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"bounciness\"":
-                        bounciness = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        bounciness = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"friction\"":
-                        friction = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        friction = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"PosX\"":
-                        PosX = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        PosX = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"PosY\"":
-                        PosY = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        PosY = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"PosZ\"":
-                        PosZ = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        PosZ = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"RotX\"":
-                        RotX = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        RotX = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"RotY\"":
-                        RotY = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        RotY = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"RotZ\"":
-                        RotZ = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        RotZ = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"RotW\"":
-                        RotW = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        RotW = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"ScaleX\"":
-                        ScaleX = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        ScaleX = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"ScaleY\"":
-                        ScaleY = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        ScaleY = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"ScaleZ\"":
-                        ScaleZ = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        ScaleZ = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"ColorR\"":
-                        ColorR = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        ColorR = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"ColorG\"":
-                        ColorG = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        ColorG = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"ColorB\"":
-                        ColorB = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        ColorB = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"ColorA\"":
-                        ColorA = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        ColorA = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"SpeedX\"":
-                        SpeedX = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        SpeedX = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"SpeedY\"":
-                        SpeedY = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        SpeedY = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"SpeedZ\"":
-                        SpeedZ = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        SpeedZ = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"AngularSpeedX\"":
-                        AngularSpeedX = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        AngularSpeedX = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"AngularSpeedY\"":
-                        AngularSpeedY = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        AngularSpeedY = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"AngularSpeedZ\"":
-                        AngularSpeedZ = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        AngularSpeedZ = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"isKinematic\"":
                         // bool.Parse accepts True or False in any letter case, which matches what
                         // GetStatus writes.
-                        isKinematic = bool.Parse(truc[1]);
+                        isKinematic = bool.Parse(keyValue[1]);
                         break;
                     case "\"drag\"":
-                        drag = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        drag = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"angularDrag\"":
-                        angularDrag = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        angularDrag = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"useGravity\"":
-                        useGravity = bool.Parse(truc[1]);
+                        useGravity = bool.Parse(keyValue[1]);
                         break;
                     case "\"isColliderTrigger\"":
-                        isTrigger = bool.Parse(truc[1]);
+                        isTrigger = bool.Parse(keyValue[1]);
                         break;
                     case "\"isGameObjectActive\"":
-                        isGameObjectActive = bool.Parse(truc[1]);
+                        isGameObjectActive = bool.Parse(keyValue[1]);
                         break;
                     case "\"isColliderActive\"":
-                        isColliderActive = bool.Parse(truc[1]);
+                        isColliderActive = bool.Parse(keyValue[1]);
                         break;
                     case "\"MaterialMetallicIntensity\"":
-                        MaterialMetallicIntensity = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        MaterialMetallicIntensity = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"MaterialSmoothnessIntensity\"":
-                        MaterialSmoothnessIntensity = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        MaterialSmoothnessIntensity = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"isMaterialEmmissive\"":
-                        isMaterialEmmissive = bool.Parse(truc[1]);
+                        isMaterialEmmissive = bool.Parse(keyValue[1]);
                         break;
                     case "\"MaterialEmissionColorR\"":
-                        MaterialEmissionColorR = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        MaterialEmissionColorR = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"MaterialEmissionColorG\"":
-                        MaterialEmissionColorG = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        MaterialEmissionColorG = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"MaterialEmissionColorB\"":
-                        MaterialEmissionColorB = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        MaterialEmissionColorB = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"MaterialEmissionColorA\"":
-                        MaterialEmissionColorA = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        MaterialEmissionColorA = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "\"MaterialSurfaceType\"":
-                        MaterialSurfaceType = float.Parse(truc[1], CultureInfo.InvariantCulture);
+                        MaterialSurfaceType = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                 }
             }

@@ -74,13 +74,13 @@ namespace Com.BriroRex.Titan.FTUE
         void DoActionMove()
         {
             // Keeps the card's height and moves only x and z toward the slot.
-            Vector3 _goalPos = new Vector3(slot.CardSlotPosition.x, card.transform.position.y, slot.CardSlotPosition.z);
-            transform.position = Vector3.MoveTowards(transform.position, _goalPos, _moveSpeed * Time.fixedDeltaTime);
+            Vector3 lGoalPos = new Vector3(slot.CardSlotPosition.x, card.transform.position.y, slot.CardSlotPosition.z);
+            transform.position = Vector3.MoveTowards(transform.position, lGoalPos, _moveSpeed * Time.fixedDeltaTime);
 
 
             // MoveTowards returns the goal exactly once it is within reach, so this equality is
             // reached.
-            if (transform.position == _goalPos)
+            if (transform.position == lGoalPos)
             {
                 SetModeWait();
             }

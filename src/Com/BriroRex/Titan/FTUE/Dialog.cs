@@ -98,24 +98,24 @@ namespace Com.BriroRex.Titan.FTUE
             _finished = !(_doAnim && _doAnimText);
             if (_doAnim)
             {
-                // _animCounter adds up the durations, so the bubble starts after the character and
+                // lAnimCounter adds up the durations, so the bubble starts after the character and
                 // the typing after both. Example: 0.3 and 0.2 start the text at 0.5 s.
-                float _animCounter = 0f;
+                float lAnimCounter = 0f;
                 if (_doAnimCharacter)
                 {
                     _character.position = _character.position + _startCharacterPos;
                     _characterImage.color = new Color(_characterImage.color.r, _characterImage.color.g, _characterImage.color.b, 0f);
                     _character.DOMove(_characterInitialPos, _characterInDuration).SetEase(_characterEase);
                     _characterImage.DOFade(1f, _characterInDuration).SetEase(_characterEase);
-                    _animCounter += _characterInDuration;
+                    lAnimCounter += _characterInDuration;
                 }
                 if ( _doAnimBubble)
                 {
                     _bubble.position = _bubble.position + _startBubblePos;
                     _bubbleImage.color = new Color(_bubbleImage.color.r, _bubbleImage.color.g, _bubbleImage.color.b, 0f);
-                    _bubble.DOMove(_bubbleInitialPos, _bubbleInDuration).SetDelay(_animCounter).SetEase(_bubbleEase);
-                    _bubbleImage.DOFade(1f, _bubbleInDuration).SetDelay(_animCounter).SetEase(_bubbleEase);
-                    _animCounter += _bubbleInDuration;
+                    _bubble.DOMove(_bubbleInitialPos, _bubbleInDuration).SetDelay(lAnimCounter).SetEase(_bubbleEase);
+                    _bubbleImage.DOFade(1f, _bubbleInDuration).SetDelay(lAnimCounter).SetEase(_bubbleEase);
+                    lAnimCounter += _bubbleInDuration;
                 }
 
                 if (_doAnimText)
@@ -123,7 +123,7 @@ namespace Com.BriroRex.Titan.FTUE
 
                     // Hides all the text until typing starts.
                     _textMesh.maxVisibleCharacters = 0;
-                    DOVirtual.DelayedCall( _animCounter, SetTextActionWrite);
+                    DOVirtual.DelayedCall( lAnimCounter, SetTextActionWrite);
                 }
 
                 else _textMesh.maxVisibleCharacters = _textMesh.text.Length;

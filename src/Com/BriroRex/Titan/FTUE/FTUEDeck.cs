@@ -56,7 +56,7 @@ namespace Com.BriroRex.Titan.FTUE
                 AddCard(pCardsInHand[i]);
             }
 
-            List<ActionCardInfo> _cs = new(pCardTypes.Count);
+            List<ActionCardInfo> lDraw = new(pCardTypes.Count);
 
             for (var i = pCardTypes.Count - 1; i >= 0; i--)
             {
@@ -64,14 +64,14 @@ namespace Com.BriroRex.Titan.FTUE
                 // Always deals from the front, so the deck must hold at least pCardTypes.Count
                 // cards. Types are taken in reverse, so the last type goes on the first card
                 // dealt.
-                ActionCardInfo _card = _deck[0];
-                _card.actionCardType = pCardTypes[i];
+                ActionCardInfo lCard = _deck[0];
+                lCard.actionCardType = pCardTypes[i];
 
-                _cs.Add(_card);
+                lDraw.Add(lCard);
                 _deck.RemoveAt(0);
 
             }
-            return _cs;
+            return lDraw;
         }
         #endregion
 

@@ -42,7 +42,7 @@ namespace Com.BriroRex.Titan.FTUE
         [SerializeField] private List<FTUEPlayer> _ftuePlayers;
         [SerializeField] public GameObject skipButton;
 
-        public static float _slotWidth;
+        public static float slotWidth;
         public static float slotDepth;
 
         public static Transform canvas;
@@ -71,7 +71,7 @@ namespace Com.BriroRex.Titan.FTUE
 
             FTUEPlayer.OnValidateCardsOnField += PutCardsOnSlots;
 
-            _slotWidth = _basicGroundPrefab.GetComponent<MeshRenderer>().bounds.size.x + _marginBetweenSlots;
+            slotWidth = _basicGroundPrefab.GetComponent<MeshRenderer>().bounds.size.x + _marginBetweenSlots;
             slotDepth = _basicGroundPrefab.GetComponent<MeshRenderer>().bounds.size.z + _marginBetweenSlots;
         }
 
@@ -154,7 +154,7 @@ namespace Com.BriroRex.Titan.FTUE
                     GameObject slotInstance = Instantiate(_basicGroundPrefab, _groundParent);
                     LevelManager.Slot slot = slotInstance.GetComponent<LevelManager.Slot>();
 
-                    slotInstance.transform.position = new Vector3(i * _slotWidth, 0f, j * slotDepth);
+                    slotInstance.transform.position = new Vector3(i * slotWidth, 0f, j * slotDepth);
                     slot.SetGridPosition(new Vector2(i, j));
 
                     _slots[i, j] = slot;
@@ -201,7 +201,7 @@ namespace Com.BriroRex.Titan.FTUE
 
         public void PlaceCamera()
         {
-            Vector3 cameraPosition = new Vector3((_numberOfLines - 1) * _slotWidth / 2, 10, (_numberOfCells * slotDepth) / 2);
+            Vector3 cameraPosition = new Vector3((_numberOfLines - 1) * slotWidth / 2, 10, (_numberOfCells * slotDepth) / 2);
 
             Camera.main.transform.position = Utils.Ease.ShakeInstance.Instance.basePosition = cameraPosition;
             Camera.main.orthographicSize = (_numberOfCells * 2) * slotDepth + 8;

@@ -330,15 +330,15 @@ namespace Com.BriroRex.Titan.FTUE
 
         protected void DoGamblingPhase()
         {
-            Vector3 mouseWorldPos = Vector3.zero;
+            Vector3 screenPos = Vector3.zero;
 
             if (Input.touchCount == 0) return;
 
-            mouseWorldPos = Input.touches[0].position;
+            screenPos = Input.touches[0].position;
 
             if (Input.GetMouseButtonDown(0))
             {
-                Physics.Raycast(Camera.main.ScreenPointToRay(mouseWorldPos), out RaycastHit fieldHit, Mathf.Infinity, m_fieldLayer);
+                Physics.Raycast(Camera.main.ScreenPointToRay(screenPos), out RaycastHit fieldHit, Mathf.Infinity, m_fieldLayer);
                
                 fieldHit.collider?.GetComponent<Slot>().ShowDescriptionFTUE();
             }
@@ -356,16 +356,16 @@ namespace Com.BriroRex.Titan.FTUE
 
         protected void DoReflexionPhase()
         {
-            Vector3 mouseWorldPos = Vector3.zero;
+            Vector3 screenPos = Vector3.zero;
 
             if (Input.touchCount == 0) return;
 
-            mouseWorldPos = Input.touches[0].position;
+            screenPos = Input.touches[0].position;
 
             if (Input.GetMouseButtonDown(0))
             {
-                Physics.Raycast(Camera.main.ScreenPointToRay(mouseWorldPos), out RaycastHit cardHit, Mathf.Infinity, m_cardViewLayer);
-                Physics.Raycast(Camera.main.ScreenPointToRay(mouseWorldPos), out RaycastHit fieldHit, Mathf.Infinity, m_fieldLayer);
+                Physics.Raycast(Camera.main.ScreenPointToRay(screenPos), out RaycastHit cardHit, Mathf.Infinity, m_cardViewLayer);
+                Physics.Raycast(Camera.main.ScreenPointToRay(screenPos), out RaycastHit fieldHit, Mathf.Infinity, m_fieldLayer);
 
                 if (m_selectedCard == null)
                 {
@@ -385,7 +385,7 @@ namespace Com.BriroRex.Titan.FTUE
             {
                 Vector3 newPosition = Vector3.zero;
 
-                if (Physics.Raycast(Camera.main.ScreenPointToRay(mouseWorldPos), out RaycastHit hit, Mathf.Infinity, m_fieldLayer) && slots.Contains(hit.collider.GetComponent<Slot>()) && IsAwatedCard(hit.collider.GetComponent<Slot>()))
+                if (Physics.Raycast(Camera.main.ScreenPointToRay(screenPos), out RaycastHit hit, Mathf.Infinity, m_fieldLayer) && slots.Contains(hit.collider.GetComponent<Slot>()) && IsAwatedCard(hit.collider.GetComponent<Slot>()))
                 {
                     m_selectedSlot = hit.collider.GetComponent<Slot>();
 
@@ -396,7 +396,7 @@ namespace Com.BriroRex.Titan.FTUE
                     else if (m_selectedSlot.cardOnSlot != null)
                     {
                         m_selectedSlot = null;
-                        newPosition = Camera.main.ScreenToWorldPoint(mouseWorldPos);
+                        newPosition = Camera.main.ScreenToWorldPoint(screenPos);
                         newPosition.y = m_selectedCard.transform.position.y;
                     }
                     else
@@ -408,7 +408,7 @@ namespace Com.BriroRex.Titan.FTUE
                 else
                 {
                     m_selectedSlot = null;
-                    newPosition = Camera.main.ScreenToWorldPoint(mouseWorldPos);
+                    newPosition = Camera.main.ScreenToWorldPoint(screenPos);
                     newPosition.y = m_selectedCard.transform.position.y;
                 }
 

@@ -46,9 +46,9 @@ namespace Com.BriroRex.Titan.FTUE
             // describes the same stand and its slotIndex.
             _standDeck = new List<StandInfo>();
 
-            foreach (FTUEStand pFTUEStandSet in _ftueStandSets)
+            foreach (FTUEStand aFTUEStand in _ftueStandSets)
             {
-                CardItem aCardItem = pFTUEStandSet.cardItem;
+                CardItem aCardItem = aFTUEStand.cardItem;
                 _standDeck.Add(new StandInfo()
                 {
                     bonusType = aCardItem.BonusType,

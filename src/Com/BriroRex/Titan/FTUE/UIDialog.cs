@@ -25,7 +25,7 @@ namespace Com.BriroRex.Titan.FTUE
 
 
 
-        private Vector3 _bgInitialPos;
+        private Vector3 _screenShotInitialPos;
 
 
         protected override void Awake()
@@ -34,12 +34,12 @@ namespace Com.BriroRex.Titan.FTUE
 
             // The resting position is saved before the offset is applied, so the tween moves the
             // screenshot back to where it was laid out.
-            _bgInitialPos = _screenShot.position;
+            _screenShotInitialPos = _screenShot.position;
             _screenShot.position += _startScreenShotPos;
             // Alpha starts at 0 so the fade is visible. Move and fade share duration, delay and
             // ease, so they run in step.
             _screenShotImage.color = new Color(_screenShotImage.color.r, _screenShotImage.color.g, _screenShotImage.color.b, 0);
-            _screenShot.DOMove(_bgInitialPos, _screenShotInDuration).SetDelay(_screenShotDelay).SetEase(_screenShotEase);
+            _screenShot.DOMove(_screenShotInitialPos, _screenShotInDuration).SetDelay(_screenShotDelay).SetEase(_screenShotEase);
             _screenShotImage.DOFade(1, _screenShotInDuration).SetDelay(_screenShotDelay).SetEase(_screenShotEase);
 
             // When _bgAnim is off, the background keeps its authored alpha.

@@ -38,8 +38,8 @@ namespace Com.BriroRex.Titan.LevelManager
         [SerializeField] private GameObject _rerollStand;
         [SerializeField] Transform _canvas;
 
-        public static float _slotWidth;
-        public static float slotDepth;         //profondeur du slot sera la meme que _slotWidth mais en tant que constante pour la calibratiion de la camera
+        public static float slotWidth;
+        public static float slotDepth;         //profondeur du slot sera la meme que slotWidth mais en tant que constante pour la calibratiion de la camera
         public static float terrainWidth;
         public static Transform canvas;
 
@@ -93,7 +93,7 @@ namespace Com.BriroRex.Titan.LevelManager
 
             // Compute the width and depth of the slot from the size of the ground prefab
 
-            _slotWidth = _basicGroundPrefab.GetComponent<MeshRenderer>().bounds.size.x + _marginBetweenSlots;
+            slotWidth = _basicGroundPrefab.GetComponent<MeshRenderer>().bounds.size.x + _marginBetweenSlots;
             slotDepth = _basicGroundPrefab.GetComponent<MeshRenderer>().bounds.size.z + _marginBetweenSlots;
 
         }
@@ -364,7 +364,7 @@ namespace Com.BriroRex.Titan.LevelManager
                 {
                     GameObject slotGO = Instantiate(_basicGroundPrefab, _groundParent);
                     Slot slot = slotGO.GetComponent<Slot>();
-                    slotGO.transform.position = new Vector3(i * _slotWidth, 0, j * slotDepth);
+                    slotGO.transform.position = new Vector3(i * slotWidth, 0, j * slotDepth);
                     slot.SetGridPosition(new Vector2(i, j)); //Position en tableau, on va de droite a gauche et de bas en haut
                     _slots[i, j] = slot;
 
@@ -399,7 +399,7 @@ namespace Com.BriroRex.Titan.LevelManager
 
         public void PlaceCamera()
         {
-            Vector3 position = new Vector3((_numberOfLines - 1) * _slotWidth / 2, 10, (_numberOfCells * slotDepth) / 2); //centrée par rapport aux 3 colonnes du terrains
+            Vector3 position = new Vector3((_numberOfLines - 1) * slotWidth / 2, 10, (_numberOfCells * slotDepth) / 2); //centrée par rapport aux 3 colonnes du terrains
             if (!IsServer)   //Pour le j2, on veut que le camp row 0 soit row 2 pour que les soldats avancent de gauche a droite
 			{
                 _groundParent.RotateAround(position, Vector3.up, 180);   //Pour le j2 on fait une rotation de 180° autour du milieu du terrain

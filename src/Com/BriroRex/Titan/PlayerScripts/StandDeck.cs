@@ -66,8 +66,8 @@ namespace Com.BriroRex.Titan.PlayerScripts
 
             // The int overload of Range excludes its upper bound, hence the +1: min 2 and max 4
             // give 2, 3 or 4 stands.
-            int _count = UnityEngine.Random.Range(_minStandsOnField, _maxStandsOnField + 1);
-            int _currentSlot;
+            int count = UnityEngine.Random.Range(_minStandsOnField, _maxStandsOnField + 1);
+            int currentSlot;
 
             // Every slot starts as a placeholder with bonus 0, and bonus 0 is what marks a slot as
             // free below.
@@ -83,24 +83,24 @@ namespace Com.BriroRex.Titan.PlayerScripts
                 standInfos.Add(standInfo);
             }
 
-            for (int i = 0; i < _count; i++)
+            for (int i = 0; i < count; i++)
             {
-                _currentSlot = UnityEngine.Random.Range(0, pCount);
+                currentSlot = UnityEngine.Random.Range(0, pCount);
                 
                 // Steps forward from the random slot, wrapping to 0, until it reaches a slot whose
                 // bonus is still 0.
-                while (standInfos[_currentSlot].bonus != 0)
+                while (standInfos[currentSlot].bonus != 0)
                 {
-                    _currentSlot += 1;
-                    if (_currentSlot > pCount-1)
+                    currentSlot += 1;
+                    if (currentSlot > pCount-1)
                     {
-                        _currentSlot = 0;
+                        currentSlot = 0;
                     }
                 }
                 // Picks a random remaining stand and removes it from the copy.
                 standInfo = deck[UnityEngine.Random.Range(0, deck.Count)];
                 deck.Remove(standInfo);
-                standInfos[_currentSlot] = standInfo;
+                standInfos[currentSlot] = standInfo;
             }
             return standInfos;
         }

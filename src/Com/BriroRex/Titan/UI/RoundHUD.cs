@@ -41,9 +41,9 @@ namespace Com.BriroRex.Titan.UI
             _roundNumberTextMesh.text = _roundNumber.ToString();
 		}
 
-		public void SetJauge(float lRatio)
+		public void SetJauge(float pRatio)
         {
-			_roundCounterImage.fillAmount = lRatio;
+			_roundCounterImage.fillAmount = pRatio;
         }
 
         private void OnReflexionPhaseEnd()

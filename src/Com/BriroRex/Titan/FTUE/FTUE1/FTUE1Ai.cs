@@ -93,11 +93,11 @@ namespace Com.BriroRex.Titan.FTUE.FTUE1
                 Slot lSlot = _ftuePlayer.slots[index];
                 if (lSlot.cardOnSlot != null && lSlot.cardOnSlot.cardInfo.actionCardType == ActionCardType.Attack)
                 {
-                    foreach (Card pCard in m_cardsInHand)
+                    foreach (Card lCard in m_cardsInHand)
                     {
-                        if (!pCard.cardInfo.used && pCard.cardInfo.actionCardType == ActionCardType.Defense)
+                        if (!lCard.cardInfo.used && lCard.cardInfo.actionCardType == ActionCardType.Defense)
                         {
-                            m_selectedCard = pCard;
+                            m_selectedCard = lCard;
                             m_selectedSlot = slots[index];
                             PlaceCardOnSlot();
                             break;
@@ -106,11 +106,11 @@ namespace Com.BriroRex.Titan.FTUE.FTUE1
                 }
                 else
                 {
-                    foreach (Card pCard in m_cardsInHand)
+                    foreach (Card lCard in m_cardsInHand)
                     {
-                        if (!pCard.cardInfo.used && pCard.cardInfo.actionCardType == ActionCardType.Attack)
+                        if (!lCard.cardInfo.used && lCard.cardInfo.actionCardType == ActionCardType.Attack)
                         {
-                            m_selectedCard = pCard;
+                            m_selectedCard = lCard;
                             m_selectedSlot = slots[index];
                             PlaceCardOnSlot();
                             break;
@@ -133,11 +133,11 @@ namespace Com.BriroRex.Titan.FTUE.FTUE1
                 {
                     if (lSlot.cardOnSlot.cardInfo.actionCardType == ActionCardType.Defense)
                     {
-                        foreach (Card pCard in m_cardsInHand)
+                        foreach (Card lCard in m_cardsInHand)
                         {
-                            if (!pCard.cardInfo.used && pCard.cardInfo.actionCardType == ActionCardType.Defense)
+                            if (!lCard.cardInfo.used && lCard.cardInfo.actionCardType == ActionCardType.Defense)
                             {
-                                m_selectedCard = pCard;
+                                m_selectedCard = lCard;
                                 m_selectedSlot = slots[index];
                                 PlaceCardOnSlot();
                                 break;
@@ -147,11 +147,11 @@ namespace Com.BriroRex.Titan.FTUE.FTUE1
 
                     else if (lSlot.cardOnSlot.cardInfo.actionCardType == ActionCardType.Attack)
                     {
-                        foreach (Card pCard in m_cardsInHand)
+                        foreach (Card lCard in m_cardsInHand)
                         {
-                            if (!pCard.cardInfo.used && pCard.cardInfo.actionCardType == ActionCardType.Attack)
+                            if (!lCard.cardInfo.used && lCard.cardInfo.actionCardType == ActionCardType.Attack)
                             {
-                                m_selectedCard = pCard;
+                                m_selectedCard = lCard;
                                 m_selectedSlot = slots[index];
                                 PlaceCardOnSlot();
                                 break;
