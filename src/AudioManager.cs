@@ -434,19 +434,17 @@ public class AudioManager : MonoBehaviour
 
     IEnumerator FadeIn(AudioSource audioSource, float pFadeTime = 1f, float pVolume = 1f)
     {
-        float targetVolume = pVolume;
-
         audioSource.volume = 0;
         audioSource.Play();
-        while(audioSource.volume < targetVolume) 
+        while(audioSource.volume < pVolume) 
         {
             // Linear rise of pVolume per pFadeTime, e.g. 1 over 0.5 s adds 2 per second; the last
             // step can overshoot, hence the clamp below.
-            audioSource.volume += targetVolume * Time.deltaTime / pFadeTime;
+            audioSource.volume += pVolume * Time.deltaTime / pFadeTime;
             yield return null;
         }
 
-        audioSource.volume = targetVolume;
+        audioSource.volume = pVolume;
     }
 
     private void OnDestroy()

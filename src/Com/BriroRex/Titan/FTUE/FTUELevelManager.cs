@@ -173,7 +173,7 @@ namespace Com.BriroRex.Titan.FTUE
                     {
                         color *= _playersSideColor[1];
 
-                        slotInstance.GetComponent<LevelManager.Slot>().SetPlayerSide(2);
+                        slot.SetPlayerSide(2);
 
                         side2.Add(slot);
                     }

@@ -139,7 +139,7 @@ namespace Com.BriroRex.Titan.LevelManager
 
             yield return new WaitForSeconds(lAtkDuration);
            
-            ColorAdjustments mColorAdjustments = Camera.main.GetComponent<UnityEngine.Rendering.Volume>().profile.TryGet(out ColorAdjustments lColorAdjustments) ? lColorAdjustments : null;
+            ColorAdjustments lColorAdjustments = Camera.main.GetComponent<UnityEngine.Rendering.Volume>().profile.TryGet(out ColorAdjustments lColorADjustment) ? lColorADjustment : null;
             ColorCurves lColorCurves = Camera.main.GetComponent<UnityEngine.Rendering.Volume>().profile.TryGet(out ColorCurves lColorCurve) ? lColorCurve : null;
             
             lWinningCard.transform.localScale = Vector3.one;
@@ -595,7 +595,7 @@ namespace Com.BriroRex.Titan.LevelManager
 
             yield return new WaitForSeconds(lAtkDuration);
 
-            ColorAdjustments mColorAdjustments = Camera.main.GetComponent<UnityEngine.Rendering.Volume>().profile.TryGet(out ColorAdjustments lColorAdjustments) ? lColorAdjustments : null;
+            ColorAdjustments lColorAdjustments = Camera.main.GetComponent<UnityEngine.Rendering.Volume>().profile.TryGet(out ColorAdjustments lColorADjustment) ? lColorADjustment : null;
             ColorCurves lColorCurves = Camera.main.GetComponent<UnityEngine.Rendering.Volume>().profile.TryGet(out ColorCurves lColorCurve) ? lColorCurve : null;
 
             lWinningCard.transform.localScale = Vector3.one;

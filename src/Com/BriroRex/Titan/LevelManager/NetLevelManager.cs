@@ -227,7 +227,7 @@ namespace Com.BriroRex.Titan.LevelManager
 
             OnGamblingPhaseStart?.Invoke();
 
-            GameObject stand = Instantiate(_rerollStand) as GameObject;
+            Instantiate(_rerollStand);
             _nextPhase = new Action(EndGamblingPhase);
 
             
@@ -381,7 +381,7 @@ namespace Com.BriroRex.Titan.LevelManager
 					else						//Si c'est dans le terrain du joueur 2
 					{
                         color = color * _playersSideColor[1];
-                        slotGO.GetComponent<Slot>().SetPlayerSide(2);
+                        slot.SetPlayerSide(2);
 
                         if (!IsServer) { localSlots.Add(slot); }
                         else { opponentSlots.Add(slot); Destroy(slotGO.GetComponent<BoxCollider>()); }

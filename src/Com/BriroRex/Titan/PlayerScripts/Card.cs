@@ -612,7 +612,7 @@ namespace Com.BriroRex.Titan.PlayerScripts
 
         private void ReactivateButton()
         {
-            _rerollCardButton.gameObject.SetActive(true);
+            _rerollCardButton.SetActive(true);
         }
         
         private void StartBoostPunch()

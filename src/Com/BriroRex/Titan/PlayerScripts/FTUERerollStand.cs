@@ -14,7 +14,7 @@ namespace Com.BriroRex.Titan.PlayerScripts
         [HideInInspector] public Transform canvas;
 
         private RectTransform _handTutoInstance;
-        private Boolean _isDisabled;
+        private bool _isDisabled;
 
         private void Start()
         {
@@ -40,7 +40,7 @@ namespace Com.BriroRex.Titan.PlayerScripts
             m_textMesh.text = GamblingManager.standsRerollPrice.ToString();
 
             _handTutoInstance = Instantiate(_handTuto, canvas).GetComponent<RectTransform>();
-            _handTutoInstance.position = new Vector3(m_ball.transform.position.x, _zIndex, m_ball.transform.position.z);
+            _handTutoInstance.position = new Vector3(m_ball.position.x, _zIndex, m_ball.position.z);
             _handTutoInstance.rotation *= Quaternion.AngleAxis(_angle, Vector3.forward);
         }
 

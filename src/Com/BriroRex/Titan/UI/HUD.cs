@@ -25,8 +25,7 @@ namespace Com.BriroRex.Titan.UI
 			if (Instance == null)
 				Instance = this;
 
-			GameObject lHUD = Instantiate(_roundHUD, transform);
-            RoundHUD lRoundHUD = lHUD.GetComponent<RoundHUD>();
+			Instantiate(_roundHUD, transform);
 		}
 
 		public void SpawnProfile(bool pIsEnemy)

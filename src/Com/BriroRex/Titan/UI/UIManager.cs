@@ -100,7 +100,7 @@ namespace Com.BriroRex.Titan.UI
                 CurrentScreen.GetComponent<UIScreen>().Close();
             }
 
-            CurrentScreen = Instantiate(pScreen.gameObject);
+            CurrentScreen = Instantiate(pScreen);
         }
 
         public static void ClearScreen()
