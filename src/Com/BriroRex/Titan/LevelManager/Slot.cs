@@ -211,7 +211,7 @@ namespace Com.BriroRex.Titan.LevelManager
             DOVirtual.DelayedCall(_delayBetweenValidation, () => SetText());
 
 
-            if (standInfo.bonusType != BonusType.None && standInfo.bonusType != 0)
+            if (standInfo.bonusType != BonusType.None && standInfo.bonusType != BonusType.Standard)
             {
                 _targetSpriteRenderer.sprite = _standTypeSprites[(int)standInfo.bonusType - 1];
             }

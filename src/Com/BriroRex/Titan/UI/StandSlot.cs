@@ -23,7 +23,7 @@ namespace Com.BriroRex.Titan.UI
             standInfo = pItem;
 
             _image.sprite = standInfo.Icon;
-            _image.color = new Color(1, 1, 1, 1);
+            _image.color = Color.white;
         }
 
         public void ShowStandPage()

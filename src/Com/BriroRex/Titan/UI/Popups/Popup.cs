@@ -13,7 +13,7 @@ namespace Com.BriroRex.Titan.UI.Popups
         private void Start()
         {
             Animator = GetComponent<Animator>();
-            Animator.SetTrigger("Open");
+            Animator.SetTrigger(UIManager.OPEN_TRIGGER);
             _CloseButton.onClick.AddListener(Close);
         }
 

@@ -26,7 +26,7 @@ namespace Com.BriroRex.Titan.UI.Screens
         {
             if (_Animator != null)
             {
-                _Animator.SetTrigger("Open");
+                _Animator.SetTrigger(UIManager.OPEN_TRIGGER);
             }
             AudioManager.instance.PlaySfx(AudioManager.instance.sfxList.WhooshUISlide,1f,1f,0.05f,false);
 
@@ -36,7 +36,7 @@ namespace Com.BriroRex.Titan.UI.Screens
         {
             if (_Animator != null)
             {
-                _Animator.SetTrigger("Close");
+                _Animator.SetTrigger(UIManager.CLOSE_TRIGGER);
             }else
             {
                 AudioManager.instance.PlaySfx(AudioManager.instance.sfxList.WhooshUISlide,1f,1f,0.05f,false);
