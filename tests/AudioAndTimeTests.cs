@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Com.BriroRex.Titan.Tests
 {
-    /// <summary>J13 the audio manager and J14 the slow motion, as the boot scene wires them.</summary>
+    /// <summary>The audio manager and the slow motion, as the boot scene wires them.</summary>
     public class AudioAndTimeTests
     {
         private static AudioManager Audio => AudioManager.instance;
@@ -20,7 +20,7 @@ namespace Com.BriroRex.Titan.Tests
             Game.Run(Game.FRAME);
         }
 
-        #region J13 audio
+        #region Audio
 
         [Fact]
         public void TheMenuMusicFadesInAndASoundPlaysOnAnIdleSourceScaledBySfxVolume()
@@ -130,7 +130,7 @@ namespace Com.BriroRex.Titan.Tests
 
         #endregion
 
-        #region J14 slow motion
+        #region Slow motion
 
         [Fact]
         public void SlowMotionRampsTheTimeScaleFromATenthBackToOneInRealSeconds()

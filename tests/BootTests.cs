@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Com.BriroRex.Titan.Tests
 {
-    /// <summary>J1: the boot scene leads to the tutorial, or to the main menu once the save says it was passed.</summary>
+    /// <summary>The boot scene leads to the tutorial, or to the main menu once the save says it was passed.</summary>
     public class BootTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using static Com.BriroRex.Titan.Tests.Match;
 
 namespace Com.BriroRex.Titan.Tests
 {
-    /// <summary>J9 cards and stands, J10 fights, J11 rerolls, in a match hosted here.</summary>
+    /// <summary>Cards and stands, fights, rerolls, in a match hosted here.</summary>
     public class CardPlayTests
     {
         #region Helpers
@@ -56,7 +56,7 @@ namespace Com.BriroRex.Titan.Tests
 
         #endregion
 
-        #region J9 cards and stands
+        #region Cards and stands
 
         [Fact]
         public void GamblingDealsAHandAndStandsAndADraggedCardPreviewsItsStandThenIsPlaced()
@@ -171,7 +171,7 @@ namespace Com.BriroRex.Titan.Tests
 
         #endregion
 
-        #region J10 fights
+        #region Fights
 
         [Fact]
         public void AnAttackOnAnEmptySlotPaysItsOwnerItsPowerTheSameOnBothPrograms()
@@ -249,7 +249,7 @@ namespace Com.BriroRex.Titan.Tests
 
         #endregion
 
-        #region J11 rerolls
+        #region Rerolls
 
         [Fact]
         public void RerollingACardOrTheStandsTakesThePriceAndRaisesTheNextOne()

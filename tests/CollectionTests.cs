@@ -11,7 +11,7 @@ using static Com.BriroRex.Titan.Tests.World;
 
 namespace Com.BriroRex.Titan.Tests
 {
-    /// <summary>J5 shop, J6 collection, J7 stand deck.</summary>
+    /// <summary>Shop, collection, stand deck.</summary>
     public class CollectionTests
     {
         [Fact]

@@ -14,7 +14,7 @@ using static Com.BriroRex.Titan.Tests.Match;
 
 namespace Com.BriroRex.Titan.Tests
 {
-    /// <summary>J8: two programs play a match; this process hosts it, a second program joins.</summary>
+    /// <summary>Two programs play a match; this process hosts it, a second program joins.</summary>
     public class MatchTests
     {
         [Fact]

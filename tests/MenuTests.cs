@@ -7,7 +7,7 @@ using static Com.BriroRex.Titan.Tests.World;
 
 namespace Com.BriroRex.Titan.Tests
 {
-    /// <summary>J2 menus and screens, J3 popups, J4 swipe navigation.</summary>
+    /// <summary>Menus and screens, popups, swipe navigation.</summary>
     public class MenuTests
     {
         [Fact]

@@ -12,7 +12,7 @@ using Environment = Com.BriroRex.Titan.Utils.Analytics.Environment;
 
 namespace Com.BriroRex.Titan.Tests
 {
-    /// <summary>J15 status record, J16 easing and stand maths, J17 input validators, J18 dropdown sample, J19 analytics start.</summary>
+    /// <summary>Status record, easing and stand maths, input validators, dropdown sample, analytics start.</summary>
     public class ToolTests
     {
         /// <summary>A component on a new object, its fields set before it wakes, as a scene sets them.</summary>
@@ -26,7 +26,7 @@ namespace Com.BriroRex.Titan.Tests
             return lComponent;
         }
 
-        #region J15 status record
+        #region Status record
 
         private static StatusModifier Body()
         {
@@ -89,7 +89,7 @@ namespace Com.BriroRex.Titan.Tests
 
         #endregion
 
-        #region J16 easing and stand maths
+        #region Easing and stand maths
 
         [Fact]
         public void EveryCurveGoesFromZeroToOne()
@@ -133,7 +133,7 @@ namespace Com.BriroRex.Titan.Tests
 
         #endregion
 
-        #region J17 input validators
+        #region Input validators
 
         /// <summary>Types pTyped into pText one character at a time, as an input field calls its validator.</summary>
         private static (string pText, int pPos) Type(TMP_InputValidator pValidator, string pTyped, string pText = "")
@@ -180,7 +180,7 @@ namespace Com.BriroRex.Titan.Tests
 
         #endregion
 
-        #region J18 dropdown sample
+        #region Dropdown sample
 
         [Fact]
         public void TheDropdownButtonShowsTheSelectionOrAsksForOne()
@@ -202,7 +202,7 @@ namespace Com.BriroRex.Titan.Tests
 
         #endregion
 
-        #region J19 analytics start
+        #region Analytics start
 
         [Fact]
         public void AnalyticsStartTheServicesUnderTheirEnvironmentAndTheFirstManagerStays()

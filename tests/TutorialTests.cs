@@ -13,7 +13,7 @@ using static Com.BriroRex.Titan.Tests.Match;
 
 namespace Com.BriroRex.Titan.Tests
 {
-    /// <summary>J12: the tutorial, followed as a first-time player follows it.</summary>
+    /// <summary>The tutorial, followed as a first-time player follows it.</summary>
     public class TutorialTests
     {
         private static FTUEPlayer Learner => Find("Player").GetComponent<FTUEPlayer>();
