@@ -14,7 +14,7 @@ namespace Com.BriroRex.Titan.LevelManager
 {
     public class CardInteraction
     {
-        public static float _cardRandomOffsetAfterHit = 5f;
+        public static float cardRandomOffsetAfterHit = 5f;
 
         /// <summary>
         /// Call the correct coroutine for the fight
@@ -222,7 +222,7 @@ namespace Com.BriroRex.Titan.LevelManager
                             AudioManager.instance.PlaySfx(AudioManager.instance.sfxList.Cheers);
                     });
 
-                Vector3 lRandomPos = new Vector3(Random.value * _cardRandomOffsetAfterHit * 8, lLoosingCardPos.y, Random.value * _cardRandomOffsetAfterHit * 8);
+                Vector3 lRandomPos = new Vector3(Random.value * cardRandomOffsetAfterHit * 8, lLoosingCardPos.y, Random.value * cardRandomOffsetAfterHit * 8);
 
                 lLoosingCard.transform.DOMove(lLoosingCardPos + lRandomPos, lAtkDuration * 2).SetEase(Ease.InExpo);
                 lLoosingCard.transform.DORotate(lLoosingCard.transform.rotation.eulerAngles + Vector3.up * 400, lAtkDuration * 2, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
@@ -231,12 +231,12 @@ namespace Com.BriroRex.Titan.LevelManager
             }
             else
             {
-                Vector3 lRandomPos = new Vector3(Random.value * _cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * _cardRandomOffsetAfterHit);
+                Vector3 lRandomPos = new Vector3(Random.value * cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * cardRandomOffsetAfterHit);
                 lRandomPos.y = 0;
                 lLoosingCard.transform.DOMove(lLoosingCardPos + lRandomPos, lResolutionDuration).SetEase(Ease.InExpo);
                 lLoosingCard.transform.DORotate(lLoosingCard.transform.rotation.eulerAngles + Vector3.up * 400, lResolutionDuration, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
 
-                lRandomPos = new Vector3(Random.value * _cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * _cardRandomOffsetAfterHit);
+                lRandomPos = new Vector3(Random.value * cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * cardRandomOffsetAfterHit);
                 lRandomPos.y = 0;
                 lWinningCard.transform.DOMove(lWinningCardPos + lRandomPos, lResolutionDuration).SetEase(Ease.InExpo);
                 lWinningCard.transform.DORotate(lWinningCard.transform.rotation.eulerAngles + Vector3.up * 400, lResolutionDuration, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
@@ -678,7 +678,7 @@ namespace Com.BriroRex.Titan.LevelManager
                             AudioManager.instance.PlaySfx(AudioManager.instance.sfxList.Cheers);
                     });
 
-                Vector3 lRandomPos = new Vector3(Random.value * _cardRandomOffsetAfterHit * 8, lLoosingCardPos.y, Random.value * _cardRandomOffsetAfterHit * 8);
+                Vector3 lRandomPos = new Vector3(Random.value * cardRandomOffsetAfterHit * 8, lLoosingCardPos.y, Random.value * cardRandomOffsetAfterHit * 8);
 
                 lLoosingCard.transform.DOMove(lLoosingCardPos + lRandomPos, lAtkDuration * 2).SetEase(Ease.InExpo);
                 lLoosingCard.transform.DORotate(lLoosingCard.transform.rotation.eulerAngles + Vector3.up * 400, lAtkDuration * 2, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
@@ -687,12 +687,12 @@ namespace Com.BriroRex.Titan.LevelManager
             }
             else
             {
-                Vector3 lRandomPos = new Vector3(Random.value * _cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * _cardRandomOffsetAfterHit);
+                Vector3 lRandomPos = new Vector3(Random.value * cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * cardRandomOffsetAfterHit);
                 lRandomPos.y = 0;
                 lLoosingCard.transform.DOMove(lLoosingCardPos + lRandomPos, lResolutionDuration).SetEase(Ease.InExpo);
                 lLoosingCard.transform.DORotate(lLoosingCard.transform.rotation.eulerAngles + Vector3.up * 400, lResolutionDuration, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
 
-                lRandomPos = new Vector3(Random.value * _cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * _cardRandomOffsetAfterHit);
+                lRandomPos = new Vector3(Random.value * cardRandomOffsetAfterHit, lLoosingCardPos.y, Random.value * cardRandomOffsetAfterHit);
                 lRandomPos.y = 0;
                 lWinningCard.transform.DOMove(lWinningCardPos + lRandomPos, lResolutionDuration).SetEase(Ease.InExpo);
                 lWinningCard.transform.DORotate(lWinningCard.transform.rotation.eulerAngles + Vector3.up * 400, lResolutionDuration, RotateMode.FastBeyond360).SetEase(Ease.InExpo);
