@@ -116,11 +116,11 @@ namespace Com.BriroRex.Titan.Tests
         }
 
         [Fact]
-        public void EluDerivativeIsTheIdentityAboveZeroAndTendsToMinusOneBelow()
+        public void EluIsTheIdentityAboveZeroAndTendsToMinusOneBelow()
         {
-            Assert.Equal(2f, EasingTools.EluDerivative(2f));
-            Assert.Equal(-0.632f, EasingTools.EluDerivative(-1f), 3);
-            Assert.Equal(-1f, EasingTools.EluDerivative(-20f), 4);
+            Assert.Equal(2f, EasingTools.Elu(2f));
+            Assert.Equal(-0.632f, EasingTools.Elu(-1f), 3);
+            Assert.Equal(-1f, EasingTools.Elu(-20f), 4);
         }
 
         [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Com.BriroRex.Titan.Utils.Ease
 {
 	/// <summary>
-	/// The curves take progress x in [0, 1] and return 0 at 0 and 1 at 1; EluDerivative is the
+	/// The curves take progress x in [0, 1] and return 0 at 0 and 1 at 1; Elu is the
 	/// exception.
 	/// </summary>
 	public static class EasingTools
@@ -92,7 +92,7 @@ namespace Com.BriroRex.Titan.Utils.Ease
         {
             return 1 - Mathf.Pow(1 - x, 3);
         }
-        public static float EluDerivative(float x)
+        public static float Elu(float x)
         {
             // Example: x of -1 gives about -0.632. For large negative x the output tends to -1.
             return x >= 0f ? x : Mathf.Exp(x) - 1f;
