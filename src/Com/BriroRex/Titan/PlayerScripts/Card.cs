@@ -552,9 +552,9 @@ namespace Com.BriroRex.Titan.PlayerScripts
         {
             foreach (var particle in _chargingParticles.GetComponentsInChildren<ParticleSystem>())
             {
-                ParticleSystem.MainModule lTrail = particle.main;
-                lTrail.simulationSpeed = pSpeed;
-                lTrail.startColor = new ParticleSystem.MinMaxGradient(new Color(pColor.r, pColor.g, pColor.b, lTrail.startColor.color.a));
+                ParticleSystem.MainModule lMain = particle.main;
+                lMain.simulationSpeed = pSpeed;
+                lMain.startColor = new ParticleSystem.MinMaxGradient(new Color(pColor.r, pColor.g, pColor.b, lMain.startColor.color.a));
             }
             _chargingParticles.Play();
         }

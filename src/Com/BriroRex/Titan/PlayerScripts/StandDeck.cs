@@ -53,7 +53,7 @@ namespace Com.BriroRex.Titan.PlayerScripts
         {
             _standDeck = new List<StandInfo>();
             // Copies each saved stand into a StandInfo, so later draws never touch the save data.
-            foreach (var cardInfo in SaveManager.Instance.standsDeck) {_standDeck.Add(new StandInfo{bonusType = cardInfo.BonusType, targetType = cardInfo.ActionCardType, targetSign = cardInfo.ActionCardSign, bonusOperator = cardInfo.BonusOperator,bonus =  cardInfo.BonusValue, description = cardInfo.Description});}
+            foreach (var cardItem in SaveManager.Instance.standsDeck) {_standDeck.Add(new StandInfo{bonusType = cardItem.BonusType, targetType = cardItem.ActionCardType, targetSign = cardItem.ActionCardSign, bonusOperator = cardItem.BonusOperator,bonus =  cardItem.BonusValue, description = cardItem.Description});}
         }
 
         public List<StandInfo> GenerateStands(int pCount)
